@@ -1,5 +1,5 @@
 using UnityEngine;
-using Manager;
+using static TellaDor.Services.DeformableTerrains.Manager;
 using System;
 
 using System.Xml.Serialization;

@@ -47,7 +47,7 @@ namespace TellaDor.Services.DeformableTerrains
         /// <summary>
         /// Removes duplicates and sorts just the list in an optimized manner
         /// </summary>
-        public static void RemoveDuplicatesAndSortList(List<int> list)
+        public static void RemoveDuplicatesAndSortList(this List<int> list)
         {
             // An empty list is left as it is.
             if (list.Count <= 0)

@@ -1,4 +1,4 @@
-using Manager;
+using static TellaDor.Services.DeformableTerrains.Manager;
 using Obi;
 using System;
 using System.Collections.Generic;

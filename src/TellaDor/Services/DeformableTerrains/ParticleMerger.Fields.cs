@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace TellaDor.Services.DeformableTerrains
+{
+    public partial class ParticleMerger
+    {
+        private Vector3 _terrainPosition;
+    }
+}

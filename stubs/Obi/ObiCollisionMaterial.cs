@@ -1,0 +1,11 @@
+// Stand-in for the Obi particle physics engine's collision material (not served by any registry).
+using UnityEngine;
+
+namespace Obi
+{
+    public class ObiCollisionMaterial : ScriptableObject
+    {
+        public float dynamicFriction = 0.3f;
+        public float staticFriction = 0.3f;
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine's Material (not served by any registry): nothing renders it.
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        public Shader shader { get; set; }
+        public Color color { get; set; } = Color.white;
+
+        public Material(Shader shader)
+        {
+            this.shader = shader;
+        }
+
+        public Material(Material source)
+        {
+            shader = source.shader;
+            color = source.color;
+        }
+    }
+}

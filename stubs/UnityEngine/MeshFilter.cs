@@ -1,0 +1,13 @@
+// Stand-in for the Unity engine's MeshFilter (not served by any registry).
+namespace UnityEngine
+{
+    public class MeshFilter : Component
+    {
+        public Mesh mesh { get; set; }
+        public Mesh sharedMesh
+        {
+            get { return mesh; }
+            set { mesh = value; }
+        }
+    }
+}
