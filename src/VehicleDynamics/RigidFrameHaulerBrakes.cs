@@ -1,3 +1,5 @@
+using VehiclePhysics;
+
 namespace VehicleDynamics
 {
 	public class RigidFrameHaulerBrakes : IRigidFrameHaulerBrakes, IVehiclePhysicsReliant

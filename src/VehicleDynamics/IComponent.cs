@@ -1,0 +1,9 @@
+namespace VehicleDynamics
+{
+	/// <summary>
+	/// A part of a vehicle that the Vehicle holds and hands out through GetInteriorComponent.
+	/// </summary>
+	public interface IComponent
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace VehicleDynamics
+{
+	public interface IDumper : IComponent
+	{
+		bool FloatingDump { get; }
+	}
+}

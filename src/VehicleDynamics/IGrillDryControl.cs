@@ -1,0 +1,8 @@
+namespace VehicleDynamics
+{
+	public interface IGrillDryControl : IComponent
+	{
+		bool GrillsAreDrying();
+		void SetDryer(bool dryerEnabled);
+	}
+}

@@ -1,0 +1,7 @@
+namespace VehicleDynamics
+{
+	public interface IKickstand : IComponent
+	{
+		bool IsMounted { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace VehicleDynamics
+{
+	public interface IVehiclePhysicsReliant
+	{
+		void SetVehiclePhysics(VehiclePhysics.VehicleBase vehiclebase);
+	}
+}

@@ -1,0 +1,10 @@
+namespace VehicleDynamics
+{
+	public enum TransferState
+	{
+		TwoH,
+		FourH,
+		Neutral,
+		FourL
+	}
+}
