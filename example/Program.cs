@@ -9,6 +9,7 @@ namespace Example
         public static void Main()
         {
             TerrainExample.Run();
+            VehicleExample.Run();
         }
     }
 }
