@@ -125,6 +125,12 @@ namespace UnityEngine
 
             var component = (Component)Activator.CreateInstance(componentType, true);
             component.Attach(this);
+            if (component is Transform replacement)
+            {
+                transform.HandOver(replacement);
+                _components[0] = replacement;
+                return replacement;
+            }
             _components.Add(component);
             if (component is Behaviour behaviour && activeInHierarchy)
                 behaviour.Activate();
@@ -288,6 +294,8 @@ namespace UnityEngine
         GameObject CreateCopies(Dictionary<Object, Object> map, Transform parent)
         {
             var copy = new GameObject(name) { layer = layer, tag = tag, _activeSelf = false };
+            if (transform.GetType() != typeof(Transform))
+                copy.AddComponent(transform.GetType());
             map[this] = copy;
             map[transform] = copy.transform;
             copy.transform.SetParent(parent, false);

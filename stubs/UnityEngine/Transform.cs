@@ -93,6 +93,26 @@ namespace UnityEngine
             return _children[index];
         }
 
+        /// <summary>
+        /// Gives the transform that replaces this one on its GameObject (a RectTransform) the local
+        /// values, the parent and the children; this one is destroyed.
+        /// </summary>
+        internal void HandOver(Transform replacement)
+        {
+            replacement._localPosition = _localPosition;
+            replacement._localRotation = _localRotation;
+            replacement._localScale = _localScale;
+            replacement._parent = _parent;
+            if (_parent != null)
+                _parent._children[_parent._children.IndexOf(this)] = replacement;
+            replacement._children.AddRange(_children);
+            foreach (Transform child in _children)
+                child._parent = replacement;
+            _children.Clear();
+            _parent = null;
+            _destroyed = true;
+        }
+
         internal List<Transform> ChildrenSnapshot()
         {
             return new List<Transform>(_children);
@@ -215,6 +235,11 @@ namespace UnityEngine
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
             Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
+        }
+
+        public void Rotate(Vector3 axis, float angle)
+        {
+            _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
         }
 
         public void Translate(Vector3 translation)
