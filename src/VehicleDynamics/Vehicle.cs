@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using VehiclePhysics.Specialized;
+using Zenject;
 
 namespace VehicleDynamics
 {
@@ -12,6 +13,8 @@ namespace VehicleDynamics
 	public class Vehicle : MonoBehaviour
 	{
 		public VehiclePhysics.VehicleBase VehicleBase { get; private set; }
+
+		[Inject] IVehicleService _vehicleService;
 
 		readonly List<IComponent> _components = new List<IComponent>();
 		RigidFrameHaulerBrakes _brakes;
@@ -58,6 +61,8 @@ namespace VehicleDynamics
 				(component as IVehicleReliant)?.SetVehicle(this);
 				(component as IVehiclePhysicsReliant)?.SetVehiclePhysics(VehicleBase);
 			}
+
+			_vehicleService?.SetVehicleReady(this);
 		}
 
 		void Update()
