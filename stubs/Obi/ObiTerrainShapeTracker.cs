@@ -1,6 +1,6 @@
 // Stand-in for the Obi particle physics engine's terrain shape tracker (not served by any
-// registry): the copy of a terrain's heights that particles collide with, renewed by
-// UpdateHeightData.
+// registry): the copy of a terrain's heights that particles collide with, taken at the first
+// contact query and renewed by UpdateHeightData.
 using UnityEngine;
 
 namespace Obi
@@ -13,7 +13,6 @@ namespace Obi
         public ObiTerrainShapeTracker(TerrainCollider collider)
         {
             _collider = collider;
-            UpdateHeightData();
         }
 
         public void UpdateHeightData()

@@ -603,6 +603,7 @@ namespace TellaDor.Services.DeformableTerrains
             // Make sure not to surpass earlier created walls
             newHeight = Mathf.Clamp(newHeight, 0, 1);
 
+            heightOffset = newHeight - _targetHeights[sampleX, sampleZ];
             _targetHeights[sampleX, sampleZ] = newHeight;
 
             float currentHeight = GetHeight(sampleX, sampleZ, true);
@@ -616,8 +617,8 @@ namespace TellaDor.Services.DeformableTerrains
                 SetSampleStatus(sampleX, sampleZ, SampleStatus.Interpolating, true);
             }
 
-            // Difference between the clamped target and the height at the time of the call.
-            return newHeight - currentHeight;
+            // The offset applied to the target after clamping, in the units given.
+            return normalizedValue ? heightOffset : heightOffset * _maxSizeY;
         }
 
         public void ResetTargetHeight(int x, int z)

@@ -103,7 +103,7 @@ namespace TellaDor.Services.DeformableTerrains
             volumeToErode = ErodeToNeighbours(sampleX, sampleZ, volumeToErode);
 
             //erode the original sample
-            _terrain.SetTargetHeightOffset(sampleX, sampleZ, -volumeToErode);
+            _terrain.SetTargetHeightOffset(sampleX, sampleZ, -volumeToErode, false);
         }
 
         private float GetVolumeToErodeBetweenSamples(float currentHeight, int x, int z)
@@ -140,7 +140,7 @@ namespace TellaDor.Services.DeformableTerrains
 
                     //distribute volume to neighbours
                     float dissipatedVolume = volumeToErode * weightKernel[kernelX, kernelZ];
-                    dissipatedVolume = _terrain.SetTargetHeightOffset(x, z, dissipatedVolume);
+                    dissipatedVolume = _terrain.SetTargetHeightOffset(x, z, dissipatedVolume, false);
                     erodedVolume += dissipatedVolume;                    
                 }
             }

@@ -567,7 +567,7 @@ namespace TellaDor.Services.DeformableTerrains
 
         void OnTerrainCut(DeformableTerrain terrain, int x, int z, float distance)
         {
-            terrain.Cut(x, z, distance);
+            terrain.Cut(x, z, distance, false);
         }
 
         public void UnregisterTerrainModifier(TerrainModifier modifier)

@@ -113,10 +113,10 @@ namespace TellaDor.Services.DeformableTerrains
         private void ApplyBlurredValue(int x, int z, float value)
         {
             if (_terrain.interpolateMerge)
-                _terrain.SetTargetHeightOffset(x, z, value);
+                _terrain.SetTargetHeightOffset(x, z, value, false);
             else
             {
-                _terrain.SetHeightOffset(x, z, value);
+                _terrain.SetHeightOffset(x, z, value, false);
                 _terrain.ResetTargetHeight(x, z);
             }
         }        

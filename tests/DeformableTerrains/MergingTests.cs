@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using Obi;
+using TellaDor.Services.DeformableTerrains;
+using UnityEngine;
+using Xunit;
+
+namespace TellaDor.Tests.DeformableTerrains
+{
+    public class MergingTests : SceneTest
+    {
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ARestingParticleAwayFromModifiersMergesIntoTheTerrainThenShrinksAndDies(bool underModifier)
+        {
+            Manager manager = TerrainScene.CreateManager();
+            DeformableTerrain terrain = TerrainScene.CreateCustomTerrain("Terrain", Vector3.zero, height: 2f);
+            if (underModifier)
+                TerrainScene.CreateBox<TerrainModifier>("Box", new Vector3(2, 3.5f, 2), Vector3.one);
+            var merged = new List<int>();
+            terrain.OnParticleMerged += (id, emitter) => merged.Add(id);
+            TerrainScene.Load();
+            ObiEmitter emitter = manager.GetComponent<ObiEmitter>();
+            float volume = TerrainScene.Volume(terrain);
+
+            // Two particles of 0.125: the lower one rests on the surface, the upper one on it.
+            terrain.CreateParticleColumn(4, 4, 1f, false);
+            EngineLoop.RunFrames(60);
+
+            Assert.Equal(underModifier ? new int[0] : new[] { 0 }, merged);
+            Assert.Equal(underModifier ? volume : volume + 0.125f, TerrainScene.Volume(terrain), 4);
+            Assert.True(terrain.GetHeight(4, 4, false) >= (underModifier ? 2f : 2.07f));
+            Assert.Equal(2, emitter.ActiveParticles);
+            EngineLoop.RunFrames(80);
+            Assert.Equal(underModifier ? 2 : 1, emitter.ActiveParticles);
+
+            // The killed particle's slot is handed out again with the new particle's data.
+            terrain.CreateParticleColumn(0, 0, 0.5f, false);
+            EngineLoop.RunFrame();
+            int last = emitter.particleIndices[emitter.ActiveParticles - 1];
+            Assert.Equal(0.125f, manager.GetParticleVolume(emitter, last), 5);
+        }
+    }
+}
