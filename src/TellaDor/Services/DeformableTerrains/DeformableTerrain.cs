@@ -1007,8 +1007,8 @@ namespace TellaDor.Services.DeformableTerrains
             if(!_isInitialized)
                 return;
 
-            // If there are modified data, update the vegetation and lods on a delay
-            _LODUpdateDelayCounter += Time.fixedDeltaTime;
+            // The vegetation and LODs are updated once every LODUpdateDelay seconds
+            _LODUpdateDelayCounter -= Time.fixedDeltaTime;
             if(_LODUpdateDelayCounter <= 0)
             {
                 _LODUpdateDelayCounter = LODUpdateDelay;

@@ -70,7 +70,7 @@ namespace TellaDor.Services.DeformableTerrains
 
             for (int x = 0; x < _numSamplesX; x++)
                 for (int z = 0; z < _numSamplesZ; z++)
-                    _heights[x, z] = _terrain.GetHeight(x, z);
+                    _heights[x, z] = _terrain.GetHeight(x, z, false);
 
             _visualHeights = new float[_numSamplesX, _numSamplesZ];
             ClearVisualOffset();
@@ -94,7 +94,7 @@ namespace TellaDor.Services.DeformableTerrains
                     int gridIndex = _numSamplesX * z + x;
                     // Overwrites the flat grid with terrain positions; this depends on
                     // CreateGrid's z * sizeX + x order.
-                    _vertices[gridIndex] = _terrain.GetPositionFromSample(x, z);
+                    _vertices[gridIndex] = _terrain.GetPositionFromSample(x, z, true);
                 }
             }
 
@@ -151,7 +151,7 @@ namespace TellaDor.Services.DeformableTerrains
             foreach (int i in data.modifiedSamples)
             {
                 _terrain.FromOneToTwoDimensionIndex(i, out int x, out int z);
-                _heights[x, z] = _terrain.GetHeight(x, z);
+                _heights[x, z] = _terrain.GetHeight(x, z, false);
                 _isDirty = true;
             }
         }

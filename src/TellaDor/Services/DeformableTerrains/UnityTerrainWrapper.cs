@@ -176,14 +176,16 @@ namespace TellaDor.Services.DeformableTerrains
         }
 
         /// <summary>
-        /// Throws away all edits by rebuilding from the terrain's current data.
+        /// Throws away all edits by rebuilding from the backup of the original data.
         /// </summary>
         public void Reset()
         {
             DestroyImmediate(_terrainData);
-            DestroyImmediate(_terrainDataBackup);
+            TerrainData backup = _terrainDataBackup;
+            _terrain.terrainData = backup;
 
             Initialize();
+            DestroyImmediate(backup);
         }
     }
 }

@@ -1,0 +1,32 @@
+using TellaDor.Services.DeformableTerrains;
+using UnityEngine;
+using Xunit;
+
+namespace TellaDor.Tests.DeformableTerrains
+{
+    public class RendererTests : SceneTest
+    {
+        [Fact]
+        public void TheMeshIsBuiltFromTheHeightsFollowsThemAndRisesUnderParticlesNearTheSurface()
+        {
+            TerrainScene.CreateManager();
+            DeformableTerrain terrain = TerrainScene.CreateCustomTerrain("Terrain", new Vector3(5, 1, 0), height: 2f);
+            terrain.enableMerge = false;
+            TerrainScene.Load();
+
+            Vector3[] vertices = TerrainScene.MeshVertices(terrain);
+            Assert.Equal(81, vertices.Length);
+            Assert.Equal(new Vector3(4f, 2f, 4f), vertices[80]);
+
+            terrain.SetHeight(1, 2, 3f, false);
+            EngineLoop.RunFrames(2);
+            Assert.Equal(new Vector3(0.5f, 3f, 1f), TerrainScene.MeshVertices(terrain)[2 * 9 + 1]);
+
+            // A particle of 0.125 resting on sample (6, 6) adds 0.5 units, blurred: 0.15 of it there.
+            terrain.CreateParticleColumn(6, 6, 0.5f, false);
+            EngineLoop.RunFrame();
+            Assert.Equal(2.075f, TerrainScene.MeshVertices(terrain)[6 * 9 + 6].y, 3);
+            Assert.Equal(2f, terrain.GetHeight(6, 6, false));
+        }
+    }
+}

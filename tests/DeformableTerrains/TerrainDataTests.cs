@@ -1,0 +1,69 @@
+using TellaDor.Services.DeformableTerrains;
+using UnityEngine;
+using Xunit;
+
+namespace TellaDor.Tests.DeformableTerrains
+{
+    public class TerrainDataTests : SceneTest
+    {
+        [Fact]
+        public void AUnityTerrainIsReadTransposedPushedToItsColliderAndResetToItsOriginalData()
+        {
+            TerrainScene.CreateManager();
+            var go = new GameObject("Unity Terrain");
+            go.SetActive(false);
+            var original = new TerrainData { heightmapResolution = 9, size = new Vector3(4, 10, 4) };
+            var heights = new float[9, 9];
+            heights[1, 2] = 0.3f;
+            original.SetHeights(0, 0, heights);
+            var wrapper = go.AddComponent<UnityTerrainWrapper>();
+            go.GetComponent<Terrain>().terrainData = original;
+            go.GetComponent<TerrainCollider>().terrainData = original;
+            var terrain = go.AddComponent<DeformableTerrain>();
+            terrain.LODUpdateDelay = 0.1f;
+            TerrainScene.Load();
+
+            Assert.Equal(0.3f, terrain.GetHeight(2, 1), 5);
+            Assert.Equal(new Vector3(0.5f, 10f, 0.5f), new Vector3(terrain.SampleSizeX, terrain.MaxSizeY, terrain.SampleSizeZ));
+            terrain.SetHeight(3, 1, 0.5f);
+            EngineLoop.RunFrames(10);
+            TerrainData edited = go.GetComponent<Terrain>().terrainData;
+            Assert.NotSame(original, edited);
+            Assert.Same(edited, go.GetComponent<TerrainCollider>().terrainData);
+            Assert.Equal(5f, edited.GetHeight(3, 1), 4);
+            Assert.Equal(1f, go.GetComponent<TerrainCollider>().contactOffset);
+            // Bounds of the heights follow once the delayed LOD update has run.
+            Assert.Equal(5f, edited.bounds.max.y, 4);
+
+            wrapper.Reset();
+
+            Assert.Equal(0f, terrain.GetHeight(3, 1));
+            Assert.Equal(0.3f, terrain.GetHeight(2, 1), 5);
+            Assert.Equal(3f, go.GetComponent<Terrain>().terrainData.GetHeight(2, 1), 4);
+        }
+
+        [Fact]
+        public void ACustomTerrainKeepsItsOwnGridWithPositionOverrides()
+        {
+            TerrainScene.CreateManager();
+            DeformableTerrain terrain = TerrainScene.CreateCustomTerrain("Terrain", new Vector3(10, 1, 0), samples: 5);
+            var wrapper = terrain.GetComponent<CustomTerrainWrapper>();
+            wrapper.positionOverrides.Add(new Vector3(3, 4f, 1));
+            TerrainScene.Load();
+
+            Assert.Equal(0.4f, terrain.GetHeight(3, 1), 5);
+            Assert.Equal(5f, terrain.GetHeight(3, 1, false, true), 5);
+            Assert.Equal(new Bounds(new Vector3(11, 6, 1), new Vector3(2, 10, 2)), terrain.MaximumBounds);
+            Assert.Equal(5f, terrain.Bounds.max.y, 4);
+            TerrainCollider collider = terrain.GetComponent<TerrainCollider>();
+            Assert.Equal(4f, collider.terrainData.GetHeight(3, 1), 4);
+
+            terrain.SetHeight(3, 1, 0.2f);
+            EngineLoop.RunFrame();
+            Assert.Equal(2f, collider.terrainData.GetHeight(3, 1), 4);
+            Assert.Equal(3f, terrain.Bounds.max.y, 4);
+            wrapper.Reset();
+            Assert.Equal(0f, terrain.GetHeight(3, 1));
+        }
+    }
+}
