@@ -255,8 +255,8 @@ namespace TellaDor.Services.DeformableTerrains
                 return;
             }
             // Keeps manual edits to the selected sample within the grid before any action uses it.
-            CurrentSampleX = Mathf.Clamp(CurrentSampleX, 0, _terrain.NumSamplesX);
-            CurrentSampleZ = Mathf.Clamp(CurrentSampleZ, 0, _terrain.NumSamplesZ);
+            CurrentSampleX = Mathf.Clamp(CurrentSampleX, 0, _terrain.NumSamplesX - 1);
+            CurrentSampleZ = Mathf.Clamp(CurrentSampleZ, 0, _terrain.NumSamplesZ - 1);
             if (Input.GetKeyDown(actionKey))
             {
                 actionPressed = true;

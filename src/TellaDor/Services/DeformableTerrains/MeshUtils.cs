@@ -155,9 +155,20 @@ namespace TellaDor.Services.DeformableTerrains
             return mesh;
         }
 
+        /// <summary>
+        /// As the terrain overload, over vertices laid row-major along X (index z * sizeX + x).
+        /// </summary>
         public static float FindMinParticleHeightWithNoCollision(List<Vector3> vertices, float radius, int vertexIndex, int sampleX, int sampleZ, int sizeX, int sizeZ)
         {
-            return 0;
+            Vector3 p0 = vertices[vertexIndex];
+            Vector3 p1 = sampleX < sizeX - 1 ? vertices[vertexIndex + 1] : p0;
+            Vector3 p2 = (sampleX < sizeX - 1 && sampleZ < sizeZ - 1) ? vertices[vertexIndex + sizeX + 1] : p0;
+            Vector3 p3 = sampleZ < sizeZ - 1 ? vertices[vertexIndex + sizeX] : p0;
+            Vector3 p4 = sampleX > 0 ? vertices[vertexIndex - 1] : p0;
+            Vector3 p5 = (sampleX > 0 && sampleZ > 0) ? vertices[vertexIndex - sizeX - 1] : p0;
+            Vector3 p6 = sampleZ > 0 ? vertices[vertexIndex - sizeX] : p0;
+
+            return FindMinParticleHeightWithNoCollision(radius, sampleX, sampleZ, sizeX, sizeZ, p0, p1, p2, p3, p4, p5, p6);
         }
 
         /// <summary>
@@ -166,8 +177,6 @@ namespace TellaDor.Services.DeformableTerrains
         /// </summary>
         public static float FindMinParticleHeightWithNoCollision(DeformableTerrain terrain, float radius, int sampleX, int sampleZ, int sizeX, int sizeZ)
         {
-            float searchRadius = radius;
-
             // Neighbours off the grid fall back to the centre sample, which turns into a zero
             // vector after centring.
             Vector3 p0 = terrain.GetPositionFromSample(sampleX, sampleZ, true, false);
@@ -177,6 +186,16 @@ namespace TellaDor.Services.DeformableTerrains
             Vector3 p4 = sampleX > 0 ? terrain.GetPositionFromSample(sampleX - 1, sampleZ, true, false) : p0;
             Vector3 p5 = (sampleX > 0 && sampleZ > 0) ? terrain.GetPositionFromSample(sampleX - 1, sampleZ - 1, true, false) : p0;
             Vector3 p6 = sampleZ > 0 ? terrain.GetPositionFromSample(sampleX, sampleZ - 1, true, false) : p0;
+
+            return FindMinParticleHeightWithNoCollision(radius, sampleX, sampleZ, sizeX, sizeZ, p0, p1, p2, p3, p4, p5, p6);
+        }
+
+        /// <summary>
+        /// The search around the centre p0 from its neighbours at +X, +X+Z, +Z, -X, -X-Z and -Z.
+        /// </summary>
+        private static float FindMinParticleHeightWithNoCollision(float radius, int sampleX, int sampleZ, int sizeX, int sizeZ, Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, Vector3 p4, Vector3 p5, Vector3 p6)
+        {
+            float searchRadius = radius;
 
             p1 -= p0;
             p2 -= p0;
@@ -357,11 +376,21 @@ namespace TellaDor.Services.DeformableTerrains
         public static void Test_GetHeightOnVector()
         {
             Debug.Log("Testing GetHeightOnVector");
+
+            // Only a rising edge lifts the particle: at 45 degrees to radius * sqrt(2).
+            CheckTestResult("GetHeightOnVector flat", GetHeightOnVector(Vector3.zero, new Vector3(1, 0, 0), 1), 1);
+            CheckTestResult("GetHeightOnVector falling", GetHeightOnVector(Vector3.zero, new Vector3(1, -1, 0), 1), 1);
+            CheckTestResult("GetHeightOnVector rising", GetHeightOnVector(Vector3.zero, new Vector3(1, 1, 0), 1), Mathf.Sqrt(2));
+            CheckTestResult("GetHeightOnVector rising backwards", GetHeightOnVector(Vector3.zero, new Vector3(-1, 1, 0), 0.5f), 0.5f * Mathf.Sqrt(2));
         }
 
         public static void Test_GetPerpendicularVector()
         {
             Debug.Log("Testing GetPerpendicularVector");
+
+            CheckTestResult("GetPerpendicularVector up", GetPerpendicularVector(Vector3.up), Vector3.left);
+            CheckTestResult("GetPerpendicularVector right", GetPerpendicularVector(Vector3.right), Vector3.up);
+            CheckTestResult("GetPerpendicularVector rising", GetPerpendicularVector(new Vector3(1, 1, 0)), new Vector3(-1, 1, 0).normalized);
         }
 
         public static void Test_FindMinParticleHeightWithNoCollision()
@@ -385,9 +414,9 @@ namespace TellaDor.Services.DeformableTerrains
             vertices.Add(new Vector3(0, 0, 1));
             vertices.Add(new Vector3(1, 0, 1));
 
-            FindMinParticleHeightWithNoCollision(vertices, radius, 4, 1, 1, 3, 3); // >> 1
+            CheckTestResult("FindMinParticleHeightWithNoCollision flat", FindMinParticleHeightWithNoCollision(vertices, radius, 4, 1, 1, 3, 3), 1);
 
-            // validate center 1
+            // validate center 1: the particle rests on the raised centre itself
             vertices.Clear();
             vertices.Add(new Vector3(-1, 0, -1));
             vertices.Add(new Vector3(0, 0, -1));
@@ -401,15 +430,15 @@ namespace TellaDor.Services.DeformableTerrains
             vertices.Add(new Vector3(0, 0, 1));
             vertices.Add(new Vector3(1, 0, 1));
 
-            FindMinParticleHeightWithNoCollision(vertices, radius, 4, 1, 1, 3, 3); // >> 1.5
+            CheckTestResult("FindMinParticleHeightWithNoCollision centre raised", FindMinParticleHeightWithNoCollision(vertices, radius, 4, 1, 1, 3, 3), 1);
 
             // validate all 0
             vertices.Clear();
             vertices.Add(new Vector3(0, 0, 0));
 
-            FindMinParticleHeightWithNoCollision(vertices, radius, 0, 0, 0, 1, 1); // >> 1
+            CheckTestResult("FindMinParticleHeightWithNoCollision single vertex", FindMinParticleHeightWithNoCollision(vertices, radius, 0, 0, 0, 1, 1), 1);
 
-            // validate 1s
+            // validate 1s: the walls rise at 45 degrees, so the particle rests radius * sqrt(2) above the centre
             vertices.Clear();
             vertices.Add(new Vector3(-1, 1, -1));
             vertices.Add(new Vector3(0, 1, -1));
@@ -423,9 +452,21 @@ namespace TellaDor.Services.DeformableTerrains
             vertices.Add(new Vector3(0, 1, 1));
             vertices.Add(new Vector3(1, 1, 1));
 
-            FindMinParticleHeightWithNoCollision(vertices, radius, 4, 1, 1, 3, 3); // >> 2
+            CheckTestResult("FindMinParticleHeightWithNoCollision centre sunk", FindMinParticleHeightWithNoCollision(vertices, radius, 4, 1, 1, 3, 3), Mathf.Sqrt(2));
 
             vertices.Clear();
+        }
+
+        private static void CheckTestResult(string test, float result, float expected)
+        {
+            if (Mathf.Abs(result - expected) > 0.0001f)
+                Debug.LogError(test + " failed: " + result + " instead of " + expected);
+        }
+
+        private static void CheckTestResult(string test, Vector3 result, Vector3 expected)
+        {
+            if ((result - expected).magnitude > 0.0001f)
+                Debug.LogError(test + " failed: " + result + " instead of " + expected);
         }
         #endregion
     }
