@@ -8,13 +8,19 @@ namespace TellaDor.Tests.DeformableTerrains
 {
     public class MergingTests : SceneTest
     {
+        /// <summary>
+        /// Merged at once or through the target heights: 0.15 of 0.5 units on the sample under it,
+        /// of which interpolation gives 0.04 a step.
+        /// </summary>
         [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void ARestingParticleAwayFromModifiersMergesIntoTheTerrainThenShrinksAndDies(bool underModifier)
+        [InlineData(false, true, 2.04f)]
+        [InlineData(false, false, 2.075f)]
+        [InlineData(true, true, 2f)]
+        public void ARestingParticleAwayFromModifiersMergesIntoTheTerrainThenShrinksAndDies(bool underModifier, bool interpolate, float firstHeight)
         {
             Manager manager = TerrainScene.CreateManager();
             DeformableTerrain terrain = TerrainScene.CreateCustomTerrain("Terrain", Vector3.zero, height: 2f);
+            terrain.interpolateMerge = interpolate;
             if (underModifier)
                 TerrainScene.CreateBox<TerrainModifier>("Box", new Vector3(2, 3.5f, 2), Vector3.one);
             var merged = new List<int>();
@@ -25,7 +31,9 @@ namespace TellaDor.Tests.DeformableTerrains
 
             // Two particles of 0.125: the lower one rests on the surface, the upper one on it.
             terrain.CreateParticleColumn(4, 4, 1f, false);
-            EngineLoop.RunFrames(60);
+            EngineLoop.RunFrame();
+            Assert.Equal(firstHeight, terrain.GetHeight(4, 4, false), 3);
+            EngineLoop.RunFrames(59);
 
             Assert.Equal(underModifier ? new int[0] : new[] { 0 }, merged);
             Assert.Equal(underModifier ? volume : volume + 0.125f, TerrainScene.Volume(terrain), 4);
