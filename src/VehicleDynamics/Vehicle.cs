@@ -14,6 +14,8 @@ namespace VehicleDynamics
 	{
 		public VehiclePhysics.VehicleBase VehicleBase { get; private set; }
 
+		public Dynamics Dynamics { get; private set; }
+
 		[Inject] IVehicleService _vehicleService;
 
 		readonly List<IComponent> _components = new List<IComponent>();
@@ -28,6 +30,7 @@ namespace VehicleDynamics
 		void Awake()
 		{
 			VehicleBase = GetComponentInChildren<VehiclePhysics.VehicleBase>(true);
+			Dynamics = new Dynamics(VehicleBase.GetComponent<Rigidbody>(), VehicleBase.transform);
 
 			Add(new Engine());
 			Add(Stabilizers.CreateIfVehicleHasStabilizers(this));

@@ -1,0 +1,7 @@
+namespace TellaDor.Services.EnvironmentService
+{
+	public class AquaplaningManager : IModifiersManager
+	{
+		public EnvironmentParams.TModifiers ModifierType => EnvironmentParams.TModifiers.AQUAPLANING;
+	}
+}

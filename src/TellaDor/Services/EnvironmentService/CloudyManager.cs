@@ -1,0 +1,7 @@
+namespace TellaDor.Services.EnvironmentService
+{
+	public class CloudyManager : IModifiersManager
+	{
+		public EnvironmentParams.TModifiers ModifierType => EnvironmentParams.TModifiers.CLOUDY;
+	}
+}

@@ -1,0 +1,7 @@
+namespace TellaDor.Services.EnvironmentService
+{
+	public class DaytimeManager : IModifiersManager
+	{
+		public EnvironmentParams.TModifiers ModifierType => EnvironmentParams.TModifiers.DAYTIME;
+	}
+}

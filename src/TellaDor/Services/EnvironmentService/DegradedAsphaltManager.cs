@@ -1,0 +1,7 @@
+namespace TellaDor.Services.EnvironmentService
+{
+	public class DegradedAsphaltManager : IModifiersManager
+	{
+		public EnvironmentParams.TModifiers ModifierType => EnvironmentParams.TModifiers.DEGRADED_ASPHALT;
+	}
+}

@@ -1,0 +1,7 @@
+namespace TellaDor.Services.EnvironmentService
+{
+	public class IcyAdherenceManager : IModifiersManager
+	{
+		public EnvironmentParams.TModifiers ModifierType => EnvironmentParams.TModifiers.ICY_ADHERENCE;
+	}
+}

@@ -1,0 +1,8 @@
+namespace TellaDor.SimulatorModes
+{
+    public enum SMK_ConnectionMode
+    {
+        Standalone,
+        Orchestrator
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace VehicleDynamics
+{
+	/// <summary>
+	/// The ground materials the vehicles drive on, made by the physic environment.
+	/// </summary>
+	public class ExtendedGroundMaterialManager : MonoBehaviour
+	{
+	}
+}
