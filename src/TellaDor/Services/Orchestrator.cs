@@ -4,20 +4,16 @@ using UnityEngine;
 namespace TellaDor.Services
 {
     /// <summary>
-    /// The scene starts with the first frame and ends when the scene is unloaded. A subscriber to
-    /// the start that comes once the scene has started is initialized at once.
+    /// The scene starts with the first frame and ends when the scene is unloaded.
     /// </summary>
     public class Orchestrator : MonoBehaviour, IOrchestrator
     {
         private readonly List<IInitializeInScene> _initializeInScene = new List<IInitializeInScene>();
         private readonly List<IFinalizeInScene> _finalizeInScene = new List<IFinalizeInScene>();
-        private bool _started;
 
         public void SubscribeInitializeInScene(IInitializeInScene subscriber)
         {
             _initializeInScene.Add(subscriber);
-            if (_started)
-                subscriber.InitializeInScene();
         }
 
         public void SubscribeFinalizeInScene(IFinalizeInScene subscriber)
@@ -27,7 +23,6 @@ namespace TellaDor.Services
 
         private void Start()
         {
-            _started = true;
             foreach (IInitializeInScene subscriber in _initializeInScene.ToArray())
                 subscriber.InitializeInScene();
         }
