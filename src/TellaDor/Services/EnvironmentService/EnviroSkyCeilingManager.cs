@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace TellaDor.Services.EnvironmentService
 {
 	/// <summary>
@@ -33,7 +35,7 @@ namespace TellaDor.Services.EnvironmentService
 					continue;
 				}
 
-				foreach (UnityEngine.ParticleSystem particle in weatherPrefab.effectSystems)
+				foreach (ParticleSystem particle in weatherPrefab.effectSystems)
 				{
 					particle.gameObject.SetActive(!_underCeiling);
 				}
