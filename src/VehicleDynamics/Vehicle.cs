@@ -25,6 +25,11 @@ namespace VehicleDynamics
 			return _components.OfType<T>().FirstOrDefault();
 		}
 
+		public T GetComponentInVehicle<T>()
+		{
+			return GetInteriorComponent<T>();
+		}
+
 		void Awake()
 		{
 			VehicleBase = GetComponentInChildren<VehiclePhysics.VehicleBase>(true);

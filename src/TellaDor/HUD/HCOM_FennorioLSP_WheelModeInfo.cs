@@ -17,6 +17,7 @@ namespace TellaDor.HUD
 
         private GearboxAutomaticGear _previousGear;
 
+        private Vector3 _wheelIconRotation;
 
         private IEnumerator<float> _coroutine;
 
