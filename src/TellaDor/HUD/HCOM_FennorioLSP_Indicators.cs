@@ -153,9 +153,9 @@ namespace TellaDor.HUD
             SetActive(_descLightIndicators.DeadMan, GetValue<bool>(DataBusKey.DeadmanPedal, iconsenabled));
             SetActive(_descLightIndicators.Collision, iconsenabled);
             // Warning stays lit after the check only while at least one failure is counted.
-            SetActive(_descLightIndicators.Warning, iconsenabled && _failuresActive > 0);
+            SetActive(_descLightIndicators.Warning, iconsenabled || _failuresActive > 0);
             SetActive(_descLightIndicators.HighTemperature, iconsenabled);
-            SetActive(_descLightIndicators.EmptyBattery, iconsenabled && _emptyBattery);
+            SetActive(_descLightIndicators.EmptyBattery, iconsenabled || _emptyBattery);
         }
 
         private void IsEngineRunning(DataBusObject dataBusObject)

@@ -97,9 +97,15 @@ namespace TellaDor.HUD
             graphic.color = color;
         }
 
+        /// <summary>
+        /// Only a handler its screen initialised has subscribed.
+        /// </summary>
         private void OnDestroy()
         {
-            UnsubscribeToBus();
+            if (screen != null)
+            {
+                UnsubscribeToBus();
+            }
         }
     }
 }
