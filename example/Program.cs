@@ -10,6 +10,7 @@ namespace Example
         {
             TerrainExample.Run();
             VehicleExample.Run();
+            DashboardExample.Run();
         }
     }
 }
