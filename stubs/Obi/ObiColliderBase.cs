@@ -54,9 +54,20 @@ namespace Obi
                 return false;
             if (Tracker != null)
             {
-                if (!Tracker.HeightAt(position, out float height))
+                // The least vertical gap between the particle's lower surface and the heights
+                // under its footprint, so a particle resting on a slope touches it.
+                for (int i = -4; i <= 4; i++)
+                {
+                    for (int j = -4; j <= 4; j++)
+                    {
+                        Vector3 offset = new Vector3(i, 0, j) * (radius / 4);
+                        float across = radius * radius - offset.sqrMagnitude;
+                        if (across >= 0 && Tracker.HeightAt(position + offset, out float height))
+                            distance = Mathf.Min(distance, position.y - Mathf.Sqrt(across) - height);
+                    }
+                }
+                if (distance == float.MaxValue)
                     return false;
-                distance = position.y - radius - height;
             }
             else if (source is BoxCollider box)
             {

@@ -12,7 +12,7 @@ namespace TellaDor.Tests.DeformableTerrains
         /// hovering within maxActiveDistance, out of reach.
         /// </summary>
         [Theory]
-        [InlineData(1.5f, false, 1f, true, 18)]
+        [InlineData(1.5f, false, 1f, true, 13)]
         [InlineData(1.5f, true, 2f, true, 0)]
         [InlineData(3f, false, 2f, true, 0)]
         [InlineData(5f, false, 2f, false, 0)]

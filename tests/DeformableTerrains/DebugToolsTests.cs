@@ -1,3 +1,4 @@
+using System.Linq;
 using Obi;
 using TellaDor.Services.DeformableTerrains;
 using UnityEngine;
@@ -67,11 +68,15 @@ namespace TellaDor.Tests.DeformableTerrains
                 case Action.SET_TARGET_HEIGHT: Assert.Equal(1f, target, 5); break;
                 case Action.SET_TARGET_HEIGHT_OFFSET: Assert.Equal(3f, target, 5); break;
                 case Action.SET_HEIGHT_AND_ERODE: Assert.True(height == 1f && _terrain.GetSampleStatus(4, 4, DeformableTerrain.SampleStatus.NeedsErosionCheck)); break;
-                case Action.MERGE_PARTICLE: Assert.Equal(40.5f + 0.125f, TerrainScene.Volume(_terrain, true), 2); break;
-                case Action.CUT: Assert.Contains(Logs, l => l.message == "Created particles after cut on sample 4,4 : 3"); break;
+                case Action.MERGE_PARTICLE: Assert.Equal(40.5f + 0.125f, TerrainScene.Volume(_terrain, true), 4); break;
+                case Action.CUT: Assert.Contains(Logs, l => l.message == "Created particles after cut on sample 4,4 : 2"); break;
                 case Action.CUT_ALL: Assert.Contains(Logs, l => l.message == "Created particles after cut: " + emitter.ActiveParticles && emitter.ActiveParticles > 81); break;
                 case Action.MOVE_FAKE_PARTICLE_TO_LOWEST_POSITION_ON_SAMPLE: Assert.Equal(new Vector3(2, 2.25f, 2), _debug.fakeParticleTransform.position); break;
-                case Action.CREATE_DOUBLE_MESH_OBJECT: Assert.Equal(256, GameObject.Find("DoubleMeshObject_DEBUG_DELETE_ME").GetComponent<MeshFilter>().mesh.vertexCount); break;
+                case Action.CREATE_DOUBLE_MESH_OBJECT:
+                    Vector3[] doubleMesh = GameObject.Find("DoubleMeshObject_DEBUG_DELETE_ME").GetComponent<MeshFilter>().mesh.vertices;
+                    Assert.Equal(256, doubleMesh.Length);
+                    Assert.Equal(new[] { 0f, 0.45f, 0.55f, 4f }, new[] { 0, 1, 2, 15 }.Select(i => (float)System.Math.Round(doubleMesh[i].x, 4)));
+                    break;
                 case Action.RUN_UNIT_TESTS: Assert.Contains(Logs, l => l.message == "Testing FindMinParticleHeightWithNoCollision"); break;
             }
             Assert.Equal(0, Count(LogType.Error));

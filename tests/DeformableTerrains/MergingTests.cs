@@ -48,5 +48,41 @@ namespace TellaDor.Tests.DeformableTerrains
             int last = emitter.particleIndices[emitter.ActiveParticles - 1];
             Assert.Equal(0.125f, manager.GetParticleVolume(emitter, last), 5);
         }
+
+        [Fact]
+        public void SoilCutUnderABoxMergesBackOnceTheBoxIsTakenAway()
+        {
+            Manager manager = TerrainScene.CreateManager();
+            DeformableTerrain terrain = TerrainScene.CreateCustomTerrain("Terrain", Vector3.zero, height: 2f);
+            var box = TerrainScene.CreateBox<TerrainModifier>("Box", new Vector3(2, 2.25f, 2), Vector3.one);
+            TerrainScene.Load();
+            // A cut of 0.25 leaves one particle per sample, resting on the slopes around it.
+            Assert.Equal(40.5f - 9 * 0.25f * 0.25f, TerrainScene.Volume(terrain), 4);
+
+            box.transform.position = new Vector3(2, 10, 2);
+            EngineLoop.RunFrames(160);
+
+            Assert.Equal(40.5f, TerrainScene.Volume(terrain), 3);
+            Assert.Equal(0, manager.GetComponent<ObiEmitter>().ActiveParticles);
+        }
+
+        [Fact]
+        public void AParticleRestingBetweenSamplesMergesItsWholeVolume()
+        {
+            Manager manager = TerrainScene.CreateManager();
+            DeformableTerrain terrain = TerrainScene.CreateCustomTerrain("Terrain", Vector3.zero, samples: 52, sampleSize: 0.25f, height: 2f);
+            terrain.enableMerge = false;
+            TerrainScene.Load();
+            float volume = TerrainScene.Volume(terrain, true);
+            terrain.CreateParticleColumn(9, 49, 0.25f, false);
+            EngineLoop.RunFrame();
+
+            int particle = manager.GetComponent<ObiEmitter>().particleIndices[0];
+            manager.GetComponent<ObiSolver>().positions[particle] = new Vector4(2.3f, 2.125f, 12.2f, 0);
+            terrain.enableMerge = true;
+            EngineLoop.RunFrame();
+
+            Assert.Equal(0.015625f, TerrainScene.Volume(terrain, true) - volume, 6);
+        }
     }
 }

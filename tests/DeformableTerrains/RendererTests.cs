@@ -1,3 +1,4 @@
+using Obi;
 using TellaDor.Services.DeformableTerrains;
 using UnityEngine;
 using Xunit;
@@ -27,6 +28,30 @@ namespace TellaDor.Tests.DeformableTerrains
             EngineLoop.RunFrame();
             Assert.Equal(2.075f, TerrainScene.MeshVertices(terrain)[6 * 9 + 6].y, 3);
             Assert.Equal(2f, terrain.GetHeight(6, 6, false));
+        }
+
+        [Fact]
+        public void TheBumpUnderAParticleGoesOnceItIsBeyondTheVisualMergeDistanceOrOutOfContact()
+        {
+            Manager manager = TerrainScene.CreateManager();
+            DeformableTerrain terrain = TerrainScene.CreateCustomTerrain("Terrain", Vector3.zero, height: 2f);
+            terrain.enableMerge = false;
+            TerrainScene.Load();
+            terrain.CreateParticleColumn(4, 4, 0.5f, false);
+            EngineLoop.RunFrame();
+            ObiSolver solver = manager.GetComponent<ObiSolver>();
+            int particle = manager.GetComponent<ObiEmitter>().particleIndices[0];
+            Vector4 resting = solver.positions[particle];
+
+            foreach (float lift in new[] { 0.6f, 2f })
+            {
+                solver.positions[particle] = resting;
+                EngineLoop.RunFrame();
+                Assert.Equal(2.075f, TerrainScene.MeshVertices(terrain)[4 * 9 + 4].y, 3);
+                solver.positions[particle] = resting + new Vector4(0, lift, 0, 0);
+                EngineLoop.RunFrame();
+                Assert.Equal(2f, TerrainScene.MeshVertices(terrain)[4 * 9 + 4].y, 3);
+            }
         }
     }
 }

@@ -65,5 +65,26 @@ namespace TellaDor.Tests.DeformableTerrains
             wrapper.Reset();
             Assert.Equal(0f, terrain.GetHeight(3, 1));
         }
+
+        [Fact]
+        public void ACustomTerrainsColliderLiesUnderItsSamples()
+        {
+            TerrainScene.CreateManager();
+            DeformableTerrain terrain = TerrainScene.CreateCustomTerrain("Terrain", new Vector3(1, 2, 3), samples: 6, sampleSize: 0.6f, maxHeight: 7f);
+            var wrapper = terrain.GetComponent<CustomTerrainWrapper>();
+            wrapper.numSamplesZ = 5;
+            wrapper.sampleSizeZ = 0.5f;
+            wrapper.positionOverrides.Clear();
+            wrapper.positionOverrides.Add(new Vector3(4, 3.5f, 2));
+            wrapper.positionOverrides.Add(new Vector3(1, 2.1f, 1));
+            TerrainScene.Load();
+
+            foreach (var sample in new[] { (x: 4, z: 2, y: 5.5f), (x: 1, z: 1, y: 4.1f) })
+            {
+                Vector3 position = terrain.GetPositionFromSample(sample.x, sample.z, false, true);
+                Assert.True(terrain.Collider.Raycast(new Ray(position + Vector3.up * 20, Vector3.down), out RaycastHit hit, 40));
+                Assert.Equal(sample.y, hit.point.y, 3);
+            }
+        }
     }
 }

@@ -35,6 +35,22 @@ namespace TellaDor.Tests.DeformableTerrains
         }
 
         [Fact]
+        public void ASphereRestsOnTheSlopingTrianglesAroundASampleWhateverTheirWinding()
+        {
+            Vector3 p0 = Vector3.zero, p1 = new Vector3(2, 2, -1), p2 = new Vector3(2, 2, 1);
+            Assert.Equal(0.5f * Mathf.Sqrt(2), MeshUtils.GetHeightOnPlane(p0, p1, p2, 0.5f), 4);
+            Assert.Equal(0.5f * Mathf.Sqrt(2), MeshUtils.GetHeightOnPlane(p0, p2, p1, 0.5f), 4);
+
+            // In a pit one unit deep the triangle rising along both X and Z holds the sphere
+            // higher than any edge: 0.25 * sqrt(9).
+            TerrainScene.CreateManager();
+            DeformableTerrain terrain = TerrainScene.CreateCustomTerrain("Terrain", Vector3.zero, samples: 3, height: 1f);
+            TerrainScene.Load();
+            terrain.SetHeight(1, 1, 0f, false);
+            Assert.Equal(0.75f, MeshUtils.FindMinParticleHeightWithNoCollision(terrain, 0.25f, 1, 1, 3, 3), 4);
+        }
+
+        [Fact]
         public void GridsHaveAVertexPerSampleAndDoubleGridsSplitTheInnerBoundaries()
         {
             var vertices = new List<Vector3>();

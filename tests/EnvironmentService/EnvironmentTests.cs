@@ -180,5 +180,19 @@ namespace TellaDor.Tests.EnvironmentService
             _scene.Configure(TDaytime.Day, TWeather.RAINY, TIntensity.MEDIUM, TModifiers.FOG, TModifiers.RAINY);
             Assert.True(_scene.ObjectByEnv.enabled);
         }
+
+        [Fact]
+        public void ObjectsByEnv_FollowsTheModifiersOfAConfigurationSetAgain()
+        {
+            LoadReady();
+            var configuration = new EnvironmentConfiguration();
+            configuration.ActiveModifiers.Add(TModifiers.RAINY);
+            _scene.Service.SetEnvironmentConfiguration(configuration);
+            Assert.True(_scene.ObjectByEnv.enabled);
+
+            configuration.ActiveModifiers.Remove(TModifiers.RAINY);
+            _scene.Service.SetEnvironmentConfiguration(configuration);
+            Assert.False(_scene.ObjectByEnv.enabled);
+        }
     }
 }

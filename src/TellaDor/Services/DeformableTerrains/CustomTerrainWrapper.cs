@@ -49,9 +49,9 @@ namespace TellaDor.Services.DeformableTerrains
             TerrainData terrainData = Instantiate(_collider.terrainData) as TerrainData;
             // Resolution is at least 33, so small grids only fill the low corner of the heightmap.
             terrainData.heightmapResolution = Mathf.Max(numSamplesX, 33);
-            terrainData.size = new Vector3(terrainData.heightmapResolution * sampleSizeZ,
+            terrainData.size = new Vector3((terrainData.heightmapResolution - 1) * sampleSizeX,
                 maxSizeY,
-                terrainData.heightmapResolution * sampleSizeX);
+                (terrainData.heightmapResolution - 1) * sampleSizeZ);
 
             Terrain t = GetComponent<Terrain>();
             if (t == null)

@@ -217,7 +217,9 @@ namespace TellaDor.Services.DeformableTerrains
                         fakeParticleTransform.position = terrainPos;
                         break;
                     case ActionType.CREATE_DOUBLE_MESH_OBJECT:
-                        Mesh culminatedMesh = MeshUtils.CreateDoubleGrid(new List<Vector3>(), _terrain.NumSamplesX, _terrain.NumSamplesZ, _terrain.SampleSizeX, _terrain.SampleSizeZ, doubleMeshOffset);
+                        List<Vector3> doubleMeshVertices = new List<Vector3>();
+                        Mesh culminatedMesh = MeshUtils.CreateDoubleGrid(doubleMeshVertices, _terrain.NumSamplesX, _terrain.NumSamplesZ, _terrain.SampleSizeX, _terrain.SampleSizeZ, doubleMeshOffset);
+                        culminatedMesh.SetVertices(doubleMeshVertices);
                         GameObject doubleMeshObject = new GameObject("DoubleMeshObject_DEBUG_DELETE_ME");
                         doubleMeshObject.AddComponent<MeshFilter>().mesh = culminatedMesh;
                         doubleMeshObject.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));

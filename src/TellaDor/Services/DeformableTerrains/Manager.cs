@@ -102,7 +102,7 @@ namespace TellaDor.Services.DeformableTerrains
         //receive collision events from emitter, create particles depending on closest terrain.
         private void OnSolverCollisionEvent(object sender, ObiSolver.ObiCollisionEventArgs e)
         {
-            if (e.contacts.Count == 0)
+            if (e.contacts.Count == 0 && _terrainAndContactsDB.Count == 0)
                 return;
 
             float particleVolumeBase = (4f / 3f) * Mathf.PI * Mathf.Pow(_deformableTerrains[0].ParticleRadius, 3); //volume of a sphere          

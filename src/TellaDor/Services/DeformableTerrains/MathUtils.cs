@@ -11,15 +11,17 @@ namespace TellaDor.Services.DeformableTerrains
         /// </summary>
         public static void ApplyBlurredValueToGrid(float val, int gridSizeX, int gridSizeZ, float[,] kernel, int kernelSize, Action<int, int, float> action, int x, int z, float xOff = 0, float zOff = 0)
         {
-            // kernelSize includes the zero border. Example: 7 gives 2, so i from 1 to 5 gives
-            // offsets -2 to 2 around (x, z).
+            // kernelSize includes the zero border. Example: 7 gives 2, so i from 0 to 6 gives
+            // offsets -3 to 3 around (x, z).
             int halfKernelSize = (kernelSize - 2) / 2;
             float horizontalLerpToNeighbor = Mathf.Abs(xOff);
             float verticalLerpToNeighbor = Mathf.Abs(zOff);
-            // we need to iterate, but not on the borders because they will be 0
-            for (int i = 1; i < kernelSize - 1; i++)
+            // The borders are iterated too, since an offset shifts weight into them; reads outside
+            // the kernel count as zero.
+            Func<int, int, float> kernelAt = (a, b) => a < 0 || b < 0 || a >= kernelSize || b >= kernelSize ? 0 : kernel[a, b];
+            for (int i = 0; i < kernelSize; i++)
             {
-                for (int j = 1; j < kernelSize - 1; j++)
+                for (int j = 0; j < kernelSize; j++)
                 {
                     int xPos = i - halfKernelSize - 1;
                     int zPos = j - halfKernelSize - 1;
@@ -35,9 +37,12 @@ namespace TellaDor.Services.DeformableTerrains
                     // magnitude is the interpolation weight.
                     int neighborX = xOff < 0 ? -1 : 1;
                     int neighborZ = zOff < 0 ? -1 : 1;
-                    float bilinearValX = kernel[i, j] + horizontalLerpToNeighbor * (kernel[i - neighborX, j] - kernel[i, j]);
-                    float bilinearValZ = kernel[i, j - neighborZ] + horizontalLerpToNeighbor * (kernel[i - neighborX, j - neighborZ] - kernel[i, j - neighborZ]);
+                    float bilinearValX = kernelAt(i, j) + horizontalLerpToNeighbor * (kernelAt(i - neighborX, j) - kernelAt(i, j));
+                    float bilinearValZ = kernelAt(i, j - neighborZ) + horizontalLerpToNeighbor * (kernelAt(i - neighborX, j - neighborZ) - kernelAt(i, j - neighborZ));
                     float val2 = (bilinearValX + verticalLerpToNeighbor * (bilinearValZ - bilinearValX)) * val;
+                    // Border cells that the offset shifts no weight into are left untouched.
+                    if (val2 == 0)
+                        continue;
                     // Called once per affected cell with the weighted value; the caller decides
                     // whether to add, set or fade it.
                     action(offsetedX, offsetedZ, val2);

@@ -315,22 +315,22 @@ namespace TellaDor.Services.DeformableTerrains
             float rayHeight = radius;
 
             Plane plane = new Plane(p0, p1, p2);
+            // The normal is turned up whatever the winding, so the sphere centre lies above the
+            // surface.
+            Vector3 normal = plane.normal.y < 0 ? -plane.normal : plane.normal;
             // Moving the plane out along its normal by radius gives the sphere-centre surface.
-            plane.Translate(plane.normal * radius);
+            plane.Translate(normal * radius);
             float distance;
             if (plane.Raycast(ray, out distance))
             {
                 if (distance > 0)
                 {
-                    Vector3 hitPoint = ray.GetPoint(distance) + plane.normal;
-                    hitPoint.y = 0;
+                    // The sphere touches the plane one radius below its centre, against the normal.
+                    Vector3 hitPoint = ray.GetPoint(distance) - normal * radius;
 
-                    p0.y = 0;
-                    p1.y = 0;
-                    p2.y = 0;
                     // The hit counts only if its XZ projection falls inside the triangle's
-                    // footprint.
-                    if (MathUtils.PointInTriangle(hitPoint, p0, p1, p2))
+                    // footprint; PointInTriangle reads x and y, so z is passed as y.
+                    if (MathUtils.PointInTriangle(new Vector3(hitPoint.x, hitPoint.z), new Vector3(p0.x, p0.z), new Vector3(p1.x, p1.z), new Vector3(p2.x, p2.z)))
                         rayHeight = distance;
                 }
             }

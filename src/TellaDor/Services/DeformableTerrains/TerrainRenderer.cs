@@ -173,6 +173,7 @@ namespace TellaDor.Services.DeformableTerrains
             // The offset is rebuilt from zero for each contact batch, so it reflects only the
             // latest contacts.
             ClearVisualOffset();
+            _isDirty = true;
 
             for (int i = start; i <= end; ++i)
             {

@@ -16,6 +16,7 @@ namespace TellaDor.Services.EnvironmentService
 		private List<IEnvironmentBridgeManager> _bridgeManagers;
 		private List<IModifiersManager> _modifiersManagers;
 		private ISceneryService _sceneryService;
+		private List<EnvironmentParams.TModifiers> _activeModifiers = new List<EnvironmentParams.TModifiers>();
 
 		public bool IsServiceReady { get; private set; }
 		public IEnvironmentConfiguration EnvironmentConfig { get; private set; } = new EnvironmentConfiguration();
@@ -51,7 +52,8 @@ namespace TellaDor.Services.EnvironmentService
 
 		public void SetEnvironmentConfiguration(IEnvironmentConfiguration configuration)
 		{
-			IEnvironmentConfiguration previous = EnvironmentConfig;
+			List<EnvironmentParams.TModifiers> previous = _activeModifiers;
+			_activeModifiers = new List<EnvironmentParams.TModifiers>(configuration.ActiveModifiers);
 			EnvironmentConfig = configuration;
 
 			foreach (IEnvironmentBridgeManager bridgeManager in _bridgeManagers)
@@ -64,7 +66,7 @@ namespace TellaDor.Services.EnvironmentService
 			{
 				EnvironmentParams.TModifiers type = modifiersManager.ModifierType;
 				bool active = configuration.ActiveModifiers.Contains(type);
-				if (active == previous.ActiveModifiers.Contains(type)
+				if (active == previous.Contains(type)
 					|| !_sceneryService.GetScenerySetting<EnvironmentSetting>().GetModifier(type, out IModifierEnvironment modifier))
 				{
 					continue;
