@@ -5,7 +5,5 @@ namespace Obi
 {
     public class ObiCollisionMaterial : ScriptableObject
     {
-        public float dynamicFriction = 0.3f;
-        public float staticFriction = 0.3f;
     }
 }

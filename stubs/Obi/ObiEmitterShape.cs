@@ -31,8 +31,6 @@ namespace Obi
 
             public int Count => _points.Count;
 
-            public DistributionPoint this[int index] => _points[index];
-
             public void Add(DistributionPoint point)
             {
                 _points.Add(point);

@@ -10,8 +10,6 @@ namespace UnityEngine
 
         public static bool isPlaying => true;
 
-        public static bool isEditor => false;
-
         internal static void Raise(string condition, string stackTrace, LogType type)
         {
             logMessageReceived?.Invoke(condition, stackTrace, type);

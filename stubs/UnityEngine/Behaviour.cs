@@ -28,8 +28,6 @@ namespace UnityEngine
 
         public bool isActiveAndEnabled => _enabled && gameObject.activeInHierarchy;
 
-        internal bool IsAwake => _awake;
-
         internal void SetEnabledSilently(bool value)
         {
             _enabled = value;
@@ -40,7 +38,7 @@ namespace UnityEngine
             if (!_awake)
             {
                 _awake = true;
-                EngineLoop.Invoke(this, "Awake", null, false);
+                EngineLoop.Invoke(this, "Awake", null);
             }
             if (_enabled && !_destroyed && gameObject.activeInHierarchy)
                 Enable();
@@ -57,7 +55,7 @@ namespace UnityEngine
             if (_enabledState)
                 return;
             _enabledState = true;
-            EngineLoop.Invoke(this, "OnEnable", null, false);
+            EngineLoop.Invoke(this, "OnEnable", null);
         }
 
         void Disable()
@@ -65,14 +63,14 @@ namespace UnityEngine
             if (!_enabledState)
                 return;
             _enabledState = false;
-            EngineLoop.Invoke(this, "OnDisable", null, false);
+            EngineLoop.Invoke(this, "OnDisable", null);
         }
 
         internal void Destroyed()
         {
             EngineLoop.StopCoroutines(this);
             if (_awake)
-                EngineLoop.Invoke(this, "OnDestroy", null, false);
+                EngineLoop.Invoke(this, "OnDestroy", null);
         }
     }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public float contactOffset { get; set; } = Physics.defaultContactOffset;
 
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
-
         /// <summary>
         /// The world axis-aligned box that holds the collider.
         /// </summary>

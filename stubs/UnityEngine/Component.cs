@@ -1,7 +1,4 @@
 // Stand-in for the Unity engine's Component (not served by any registry).
-using System;
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -29,29 +26,9 @@ namespace UnityEngine
             set { _gameObject.tag = value; }
         }
 
-        public bool CompareTag(string value)
-        {
-            return _gameObject.CompareTag(value);
-        }
-
         public T GetComponent<T>()
         {
             return _gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return _gameObject.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return _gameObject.GetComponents<T>();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            _gameObject.GetComponents(results);
         }
 
         public T GetComponentInChildren<T>()
@@ -64,11 +41,6 @@ namespace UnityEngine
             return _gameObject.GetComponentInChildren<T>(includeInactive);
         }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            return _gameObject.GetComponentsInChildren<T>();
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             return _gameObject.GetComponentsInChildren<T>(includeInactive);
@@ -79,19 +51,9 @@ namespace UnityEngine
             return _gameObject.GetComponentInParent<T>();
         }
 
-        public void SendMessage(string methodName)
-        {
-            _gameObject.SendMessage(methodName);
-        }
-
         public void SendMessage(string methodName, object value)
         {
             _gameObject.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            _gameObject.SendMessage(methodName, value, options);
         }
 
         internal override void DestroyNow()

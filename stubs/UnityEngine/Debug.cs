@@ -11,32 +11,12 @@ namespace UnityEngine
             Write(LogType.Log, message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write(LogType.Log, message);
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Write(LogType.Log, string.Format(format, args));
-        }
-
         public static void LogWarning(object message)
         {
             Write(LogType.Warning, message);
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            Write(LogType.Warning, message);
-        }
-
         public static void LogError(object message)
-        {
-            Write(LogType.Error, message);
-        }
-
-        public static void LogError(object message, Object context)
         {
             Write(LogType.Error, message);
         }
@@ -47,19 +27,7 @@ namespace UnityEngine
             Console.WriteLine("Exception: " + exception);
         }
 
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
         public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
         {
         }
 

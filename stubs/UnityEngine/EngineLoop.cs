@@ -32,7 +32,7 @@ namespace UnityEngine
                 if (!b._started && b.isActiveAndEnabled && !b._destroyed)
                 {
                     b._started = true;
-                    Invoke(b, "Start", null, false);
+                    Invoke(b, "Start", null);
                 }
             }
 
@@ -107,7 +107,7 @@ namespace UnityEngine
         {
             foreach (Behaviour b in Behaviours())
                 if (b.isActiveAndEnabled && !b._destroyed && b._started)
-                    Invoke(b, message, null, false);
+                    Invoke(b, message, null);
         }
 
         internal static MethodInfo FindMethod(Type type, string name, object value)
@@ -138,7 +138,7 @@ namespace UnityEngine
         /// Calls a message method found by name; an exception in it is logged and the loop goes on,
         /// as in the engine. Returns whether a method was found.
         /// </summary>
-        internal static bool Invoke(Component target, string name, object value, bool withArgument)
+        internal static bool Invoke(Component target, string name, object value)
         {
             if (!(target is MonoBehaviour))
                 return false;

@@ -3,10 +3,6 @@ namespace UnityEngine
 {
     public static class GUI
     {
-        public static void Label(Rect position, string text)
-        {
-        }
-
         public static void Label(Rect position, string text, GUIStyle style)
         {
         }

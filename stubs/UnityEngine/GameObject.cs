@@ -38,8 +38,6 @@ namespace UnityEngine
 
         public Transform transform => (Transform)_components[0];
 
-        public GameObject gameObject => this;
-
         public bool activeSelf => _activeSelf;
 
         public bool activeInHierarchy
@@ -52,8 +50,6 @@ namespace UnityEngine
                 return parent == null || parent.gameObject.activeInHierarchy;
             }
         }
-
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value)
         {
@@ -90,11 +86,6 @@ namespace UnityEngine
             return new List<Component>(_components);
         }
 
-        public bool CompareTag(string value)
-        {
-            return tag == value;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -102,9 +93,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
-            if (componentType.IsAbstract || componentType.IsInterface)
-                throw new ArgumentException("Cannot add a component of abstract type " + componentType.Name);
-
             _adding.Add((this, componentType));
             try
             {
@@ -155,12 +143,6 @@ namespace UnityEngine
             return _components.Where(c => !c._destroyed && c is T).Cast<T>().ToArray();
         }
 
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
-        }
-
         public T GetComponentInChildren<T>()
         {
             return GetComponentInChildren<T>(false);
@@ -170,11 +152,6 @@ namespace UnityEngine
         {
             T[] found = GetComponentsInChildren<T>(includeInactive);
             return found.Length > 0 ? found[0] : default;
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -209,11 +186,6 @@ namespace UnityEngine
             return EngineLoop.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return EngineLoop.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
@@ -229,11 +201,6 @@ namespace UnityEngine
             SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
         /// <summary>
         /// Calls the named method, whatever its access, on every MonoBehaviour of this object.
         /// </summary>
@@ -244,7 +211,7 @@ namespace UnityEngine
             {
                 if (!(c is MonoBehaviour) || c._destroyed)
                     continue;
-                received |= EngineLoop.Invoke(c, methodName, value, true);
+                received |= EngineLoop.Invoke(c, methodName, value);
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");

@@ -13,13 +13,5 @@ namespace UnityEngine
         public static void DrawWireCube(Vector3 center, Vector3 size)
         {
         }
-
-        public static void DrawLine(Vector3 from, Vector3 to)
-        {
-        }
-
-        public static void DrawSphere(Vector3 center, float radius)
-        {
-        }
     }
 }

@@ -8,31 +8,25 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> _down = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> _up = new HashSet<KeyCode>();
 
         /// <summary>
-        /// Presses or releases a key; GetKeyDown and GetKeyUp report it during the next frame.
+        /// Presses or releases a key; GetKeyDown reports a press during the next frame.
         /// </summary>
         public static void SetKey(KeyCode key, bool pressed)
         {
             if (pressed && _held.Add(key))
                 _down.Add(key);
-            else if (!pressed && _held.Remove(key))
-                _up.Add(key);
+            else if (!pressed)
+                _held.Remove(key);
         }
 
         public static bool GetKey(KeyCode key) => _held.Contains(key);
 
         public static bool GetKeyDown(KeyCode key) => _down.Contains(key);
 
-        public static bool GetKeyUp(KeyCode key) => _up.Contains(key);
-
-        public static bool anyKey => _held.Count > 0;
-
         internal static void EndFrame()
         {
             _down.Clear();
-            _up.Clear();
         }
 
         internal static void Reset()

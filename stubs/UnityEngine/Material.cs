@@ -4,17 +4,10 @@ namespace UnityEngine
     public class Material : Object
     {
         public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
 
         public Material(Shader shader)
         {
             this.shader = shader;
-        }
-
-        public Material(Material source)
-        {
-            shader = source.shader;
-            color = source.color;
         }
     }
 }

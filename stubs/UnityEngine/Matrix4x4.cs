@@ -13,8 +13,6 @@ namespace UnityEngine
             _m = m;
         }
 
-        public static Matrix4x4 identity => new Matrix4x4(N.Matrix4x4.Identity);
-
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
             N.Matrix4x4 m = N.Matrix4x4.CreateScale(s.x, s.y, s.z)
@@ -23,28 +21,9 @@ namespace UnityEngine
             return new Matrix4x4(m);
         }
 
-        public Matrix4x4 inverse => N.Matrix4x4.Invert(_m, out N.Matrix4x4 inv) ? new Matrix4x4(inv) : new Matrix4x4(default);
-
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
         {
             return new Matrix4x4(b._m * a._m);
-        }
-
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            N.Vector3 r = N.Vector3.Transform(new N.Vector3(p.x, p.y, p.z), _m);
-            return new Vector3(r.X, r.Y, r.Z);
-        }
-
-        public Vector3 MultiplyPoint3x4(Vector3 p)
-        {
-            return MultiplyPoint(p);
-        }
-
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            N.Vector3 r = N.Vector3.TransformNormal(new N.Vector3(v.x, v.y, v.z), _m);
-            return new Vector3(r.X, r.Y, r.Z);
         }
     }
 }

@@ -23,18 +23,12 @@ namespace UnityEngine
 
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
-        public Vector4[] tangents { get; set; } = new Vector4[0];
         public Bounds bounds { get; set; }
         public int vertexCount => _vertices.Length;
 
         public void SetVertices(List<Vector3> inVertices)
         {
             _vertices = inVertices.ToArray();
-        }
-
-        public void SetTriangles(int[] inTriangles, int submesh)
-        {
-            _triangles = (int[])inTriangles.Clone();
         }
 
         public void RecalculateBounds()
@@ -73,14 +67,6 @@ namespace UnityEngine
 
         public void RecalculateTangents()
         {
-        }
-
-        public void Clear()
-        {
-            _vertices = new Vector3[0];
-            _triangles = new int[0];
-            uv = new Vector2[0];
-            normals = new Vector3[0];
         }
     }
 }

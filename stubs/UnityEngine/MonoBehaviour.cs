@@ -12,11 +12,6 @@ namespace UnityEngine
             return EngineLoop.StartCoroutine(this, routine, null);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
         public Coroutine StartCoroutine(string methodName, object value)
         {
             MethodInfo method = EngineLoop.FindMethod(GetType(), methodName, value);
@@ -42,16 +37,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName)
         {
             EngineLoop.StopCoroutine(this, c => c.MethodName == methodName);
-        }
-
-        public void StopAllCoroutines()
-        {
-            EngineLoop.StopCoroutines(this);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

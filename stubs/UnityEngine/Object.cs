@@ -20,11 +20,6 @@ namespace UnityEngine
             set { _name = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return _instanceId;
-        }
-
         static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o._destroyed;
@@ -42,11 +37,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b)
         {
             return !(a == b);
-        }
-
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
         }
 
         public override bool Equals(object other)
@@ -131,15 +121,6 @@ namespace UnityEngine
             return copy;
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = Instantiate(original);
-            GameObject go = copy as GameObject ?? (copy as Component)?.gameObject;
-            go.transform.position = position;
-            go.transform.rotation = rotation;
-            return copy;
-        }
-
         public static Object Instantiate(Object original)
         {
             if (original == null)
@@ -161,11 +142,6 @@ namespace UnityEngine
             if (obj == null)
                 return;
             EngineLoop.DestroyAtEndOfFrame(obj);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            Destroy(obj);
         }
 
         public static void DestroyImmediate(Object obj)

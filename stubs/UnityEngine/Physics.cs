@@ -6,25 +6,8 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public const int IgnoreRaycastLayer = 1 << 2;
-        public const int AllLayers = ~0;
 
         public static float defaultContactOffset = 0.01f;
-        public static bool queriesHitTriggers = true;
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
         {
@@ -40,7 +23,7 @@ namespace UnityEngine
             bool hit = false;
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
             {
-                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers))
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0)
                     continue;
                 if (c.Raycast(ray, out RaycastHit h, maxDistance) && (!hit || h.distance < hitInfo.distance))
                 {

@@ -7,18 +7,6 @@ namespace UnityEngine
         Vector3 _normal;
         float _distance;
 
-        public Plane(Vector3 inNormal, Vector3 inPoint)
-        {
-            _normal = inNormal.normalized;
-            _distance = -Vector3.Dot(_normal, inPoint);
-        }
-
-        public Plane(Vector3 inNormal, float d)
-        {
-            _normal = inNormal.normalized;
-            _distance = d;
-        }
-
         /// <summary>
         /// The plane through three points, facing where they turn clockwise seen from it.
         /// </summary>
@@ -34,28 +22,12 @@ namespace UnityEngine
             set { _normal = value; }
         }
 
-        public float distance
-        {
-            get { return _distance; }
-            set { _distance = value; }
-        }
-
         /// <summary>
         /// Moves the plane in space by the translation.
         /// </summary>
         public void Translate(Vector3 translation)
         {
             _distance -= Vector3.Dot(_normal, translation);
-        }
-
-        public float GetDistanceToPoint(Vector3 point)
-        {
-            return Vector3.Dot(_normal, point) + _distance;
-        }
-
-        public bool GetSide(Vector3 point)
-        {
-            return GetDistanceToPoint(point) > 0f;
         }
 
         /// <summary>

@@ -7,7 +7,5 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
-        public Transform transform => collider == null ? null : collider.transform;
-        public Rigidbody rigidbody => collider == null ? null : collider.attachedRigidbody;
     }
 }

@@ -3,12 +3,6 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public Material material { get; set; }
-        public Material sharedMaterial
-        {
-            get { return material; }
-            set { material = value; }
-        }
     }
 }

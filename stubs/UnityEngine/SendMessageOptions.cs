@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public enum SendMessageOptions
     {
-        RequireReceiver,
-        DontRequireReceiver
+        RequireReceiver
     }
 }

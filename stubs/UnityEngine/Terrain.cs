@@ -10,11 +10,5 @@ namespace UnityEngine
         {
             terrainData?.RecalculateBounds();
         }
-
-        public float SampleHeight(Vector3 worldPosition)
-        {
-            Vector3 local = worldPosition - transform.position;
-            return terrainData.GetInterpolatedHeight(local.x / terrainData.size.x, local.z / terrainData.size.z);
-        }
     }
 }

@@ -8,11 +8,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; } = 0.02f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float unscaledDeltaTime => deltaTime;
-        public static float unscaledTime => time;
-        public static float fixedTime => time;
-        public static float timeSinceLevelLoad => time;
-        public static float realtimeSinceStartup => time;
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
         internal static void BeginFrame(float step)

@@ -43,12 +43,6 @@ namespace UnityEngine
             set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 localEulerAngles
         {
             get { return _localRotation.eulerAngles; }
@@ -63,10 +57,6 @@ namespace UnityEngine
             set { rotation = Quaternion.LookRotation(value); }
         }
 
-        public Vector3 up => rotation * Vector3.up;
-
-        public Vector3 right => rotation * Vector3.right;
-
         public Matrix4x4 localToWorldMatrix
         {
             get
@@ -76,21 +66,10 @@ namespace UnityEngine
             }
         }
 
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
-
         public Transform parent
         {
             get { return _parent; }
             set { SetParent(value); }
-        }
-
-        public Transform root => _parent == null ? this : _parent.root;
-
-        public int childCount => _children.Count;
-
-        public Transform GetChild(int index)
-        {
-            return _children[index];
         }
 
         /// <summary>
@@ -198,16 +177,6 @@ namespace UnityEngine
             return rotation * d;
         }
 
-        public Vector3 InverseTransformDirection(Vector3 d)
-        {
-            return Quaternion.Inverse(rotation) * d;
-        }
-
-        public Vector3 TransformVector(Vector3 v)
-        {
-            return TransformPoint(v) - TransformPoint(Vector3.zero);
-        }
-
         public Vector3 InverseTransformVector(Vector3 v)
         {
             return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
@@ -218,38 +187,9 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : 1 / s.x, s.y == 0 ? 0 : 1 / s.y, s.z == 0 ? 0 : 1 / s.z);
         }
 
-        public void Rotate(Vector3 eulers)
-        {
-            Rotate(eulers, Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion delta = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-                _localRotation = _localRotation * delta;
-            else
-                rotation = delta * rotation;
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        }
-
         public void Rotate(Vector3 axis, float angle)
         {
             _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position += TransformDirection(translation);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            rotation = Quaternion.LookRotation(worldPosition - position);
         }
     }
 }

@@ -2,7 +2,6 @@
 // Bind call binds (contracts), to what (a concrete type, an instance or a component of a prefab),
 // whether one instance is shared (AsSingle) and to whom the binding is visible (WhenInjectedInto).
 using System;
-using System.Linq;
 using UnityEngine;
 
 namespace Zenject
@@ -27,16 +26,12 @@ namespace Zenject
 
         public Binder To<TConcrete>()
         {
-            CheckAssignable(typeof(TConcrete));
             Concrete = typeof(TConcrete);
             return this;
         }
 
         public Binder FromInstance(object instance)
         {
-            if (instance == null || (instance is UnityEngine.Object o && o == null))
-                throw new ZenjectException("FromInstance was given null for " + Describe());
-            CheckAssignable(instance.GetType());
             Concrete = instance.GetType();
             Instance = instance;
             HasInstance = true;
@@ -70,18 +65,6 @@ namespace Zenject
         internal bool VisibleTo(Type target)
         {
             return Condition == null || (target != null && Condition.IsAssignableFrom(target));
-        }
-
-        internal string Describe()
-        {
-            return string.Join(", ", Contracts.Select(c => c.Name));
-        }
-
-        void CheckAssignable(Type concrete)
-        {
-            foreach (Type contract in Contracts)
-                if (!contract.IsAssignableFrom(concrete))
-                    throw new ZenjectException("Cannot bind '" + contract.Name + "' to '" + concrete.Name + "': it does not derive from it");
         }
     }
 }

@@ -20,7 +20,6 @@ namespace Zenject
 
         readonly List<Binder> _bindings = new List<Binder>();
         readonly Dictionary<Type, object> _singles = new Dictionary<Type, object>();
-        readonly HashSet<Type> _constructing = new HashSet<Type>();
 
         public Binder Bind<TContract>()
         {
@@ -56,11 +55,6 @@ namespace Zenject
         public T Resolve<T>()
         {
             return (T)Resolve(typeof(T), null);
-        }
-
-        public T Instantiate<T>()
-        {
-            return (T)Create(typeof(T), false, null);
         }
 
         public void Inject(object instance)
@@ -149,11 +143,7 @@ namespace Zenject
         object Create(Type concrete, bool single, Binder binder)
         {
             if (binder != null && binder.UsesPrefab)
-            {
-                if (binder.Prefab == null)
-                    throw new ZenjectException("The prefab bound for " + binder.Describe() + " is missing");
                 return FromPrefab(concrete, binder.Prefab, single);
-            }
             object instance = Construct(concrete);
             if (single)
                 _singles[concrete] = instance;
@@ -165,11 +155,6 @@ namespace Zenject
         {
             GameObject copy = Object.Instantiate(prefab);
             Component component = copy.GetComponentsInChildren<Component>(true).FirstOrDefault(concrete.IsInstanceOfType);
-            if (component == null)
-            {
-                Object.DestroyImmediate(copy);
-                throw new ZenjectException("Prefab '" + prefab.name + "' has no component of type '" + concrete.Name + "'");
-            }
             if (single)
                 _singles[concrete] = component;
             foreach (MonoBehaviour behaviour in copy.GetComponentsInChildren<MonoBehaviour>(true))
@@ -180,27 +165,10 @@ namespace Zenject
 
         object Construct(Type concrete)
         {
-            if (concrete.IsAbstract || concrete.IsInterface)
-                throw new ZenjectException("Cannot construct '" + concrete.Name + "': it is abstract; bind it To a concrete type");
-            if (typeof(Component).IsAssignableFrom(concrete))
-                throw new ZenjectException("Cannot construct component '" + concrete.Name + "' with new; bind it FromInstance or FromPrefab");
-
             ConstructorInfo[] constructors = concrete.GetConstructors(Declared);
             ConstructorInfo constructor = constructors.FirstOrDefault(c => c.IsDefined(typeof(InjectAttribute)))
                 ?? (constructors.Length == 1 ? constructors[0] : constructors.FirstOrDefault(c => c.GetParameters().Length == 0));
-            if (constructor == null)
-                throw new ZenjectException("Cannot construct '" + concrete.Name + "': mark one of its constructors with [Inject]");
-            if (!_constructing.Add(concrete))
-                throw new ZenjectException("Circular dependency: constructing '" + concrete.Name + "' needs itself");
-            object[] arguments;
-            try
-            {
-                arguments = Arguments(constructor, concrete);
-            }
-            finally
-            {
-                _constructing.Remove(concrete);
-            }
+            object[] arguments = Arguments(constructor, concrete);
             return Call(() => constructor.Invoke(arguments));
         }
 

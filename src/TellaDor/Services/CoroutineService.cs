@@ -1,14 +1,10 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace TellaDor.Services
 {
     /// <summary>
-    /// Each frame resumes the coroutines whose time has come, at most once a frame. A coroutine
-    /// ends with its owner when the owner is a destroyed engine object; one that throws is logged
-    /// and ended.
+    /// Each frame resumes the coroutines whose time has come, at most once a frame.
     /// </summary>
     public class CoroutineService : MonoBehaviour, ICoroutineService
     {
@@ -41,26 +37,14 @@ namespace TellaDor.Services
             {
                 if (!_routines.Contains(routine))
                     continue;
-                if (routine.Owner is Object owner && owner == null)
-                    _routines.Remove(routine);
-                else if (routine.Frame < Time.frameCount && Time.time >= routine.ResumeAt - 0.0001f)
+                if (routine.Frame < Time.frameCount && Time.time >= routine.ResumeAt - 0.0001f)
                     Step(routine);
             }
         }
 
         private void Step(Routine routine)
         {
-            bool more;
-            try
-            {
-                more = routine.Coroutine.MoveNext();
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-                more = false;
-            }
-            if (!more)
+            if (!routine.Coroutine.MoveNext())
             {
                 _routines.Remove(routine);
                 return;
