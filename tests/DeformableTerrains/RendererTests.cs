@@ -48,7 +48,7 @@ namespace TellaDor.Tests.DeformableTerrains
                 solver.positions[particle] = resting;
                 EngineLoop.RunFrame();
                 Assert.Equal(2.075f, TerrainScene.MeshVertices(terrain)[4 * 9 + 4].y, 3);
-                solver.positions[particle] = resting + new Vector4(0, lift, 0, 0);
+                solver.positions[particle] = (Vector3)resting + Vector3.up * lift;
                 EngineLoop.RunFrame();
                 Assert.Equal(2f, TerrainScene.MeshVertices(terrain)[4 * 9 + 4].y, 3);
             }

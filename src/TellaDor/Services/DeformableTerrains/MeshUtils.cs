@@ -317,7 +317,7 @@ namespace TellaDor.Services.DeformableTerrains
             Plane plane = new Plane(p0, p1, p2);
             // The normal is turned up whatever the winding, so the sphere centre lies above the
             // surface.
-            Vector3 normal = plane.normal.y < 0 ? -plane.normal : plane.normal;
+            Vector3 normal = plane.normal * Mathf.Sign(plane.normal.y);
             // Moving the plane out along its normal by radius gives the sphere-centre surface.
             plane.Translate(normal * radius);
             float distance;
@@ -330,7 +330,7 @@ namespace TellaDor.Services.DeformableTerrains
 
                     // The hit counts only if its XZ projection falls inside the triangle's
                     // footprint; PointInTriangle reads x and y, so z is passed as y.
-                    if (MathUtils.PointInTriangle(new Vector3(hitPoint.x, hitPoint.z), new Vector3(p0.x, p0.z), new Vector3(p1.x, p1.z), new Vector3(p2.x, p2.z)))
+                    if (MathUtils.PointInTriangle(new Vector3(hitPoint.x, hitPoint.z, 0), new Vector3(p0.x, p0.z, 0), new Vector3(p1.x, p1.z, 0), new Vector3(p2.x, p2.z, 0)))
                         rayHeight = distance;
                 }
             }
