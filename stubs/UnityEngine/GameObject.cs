@@ -98,12 +98,10 @@ namespace UnityEngine
             {
                 foreach (RequireComponent require in componentType.GetCustomAttributes<RequireComponent>(true))
                 {
-                    foreach (Type required in require.Types())
-                    {
-                        if (required.IsAbstract || required.IsInterface || GetComponent(required) != null || _adding.Contains((this, required)))
-                            continue;
-                        AddComponent(required);
-                    }
+                    Type required = require.m_Type0;
+                    if (required.IsAbstract || required.IsInterface || GetComponent(required) != null || _adding.Contains((this, required)))
+                        continue;
+                    AddComponent(required);
                 }
             }
             finally

@@ -86,5 +86,26 @@ namespace TellaDor.Tests.DeformableTerrains
                 Assert.Equal(sample.y, hit.point.y, 3);
             }
         }
+
+        [Fact]
+        public void ACustomTerrainLongerAlongZThanXReachesItsCollider()
+        {
+            TerrainScene.CreateManager();
+            DeformableTerrain terrain = TerrainScene.CreateCustomTerrain("Terrain", Vector3.zero, samples: 10, maxHeight: 4f);
+            var wrapper = terrain.GetComponent<CustomTerrainWrapper>();
+            wrapper.numSamplesZ = 40;
+            wrapper.positionOverrides.Clear();
+            wrapper.positionOverrides.Add(new Vector3(3, 2f, 37));
+            TerrainScene.Load();
+
+            terrain.SetHeight(3, 38, 0.25f);
+            EngineLoop.RunFrame();
+
+            foreach (var sample in new[] { (z: 18.5f, y: 2f), (z: 19f, y: 1f) })
+            {
+                Assert.True(terrain.Collider.Raycast(new Ray(new Vector3(1.5f, 20, sample.z), Vector3.down), out RaycastHit hit, 40));
+                Assert.Equal(sample.y, hit.point.y, 3);
+            }
+        }
     }
 }

@@ -47,8 +47,9 @@ namespace TellaDor.Services.DeformableTerrains
             
             // setup collider
             TerrainData terrainData = Instantiate(_collider.terrainData) as TerrainData;
-            // Resolution is at least 33, so small grids only fill the low corner of the heightmap.
-            terrainData.heightmapResolution = Mathf.Max(numSamplesX, 33);
+            // Resolution fits the larger sample count and is at least 33, so small grids only fill
+            // the low corner of the heightmap.
+            terrainData.heightmapResolution = Mathf.Max(Mathf.Max(numSamplesX, numSamplesZ), 33);
             terrainData.size = new Vector3((terrainData.heightmapResolution - 1) * sampleSizeX,
                 maxSizeY,
                 (terrainData.heightmapResolution - 1) * sampleSizeZ);
