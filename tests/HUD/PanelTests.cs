@@ -184,8 +184,8 @@ namespace TellaDor.Tests.HUD
             Assert.True(Shown(d.TurtleMode) && Shown(d.DeadMan) && Shown(d.BatteryLevel));
             Seconds(0.2f);
 
-            Assert.True(Shown(d.ParkingBreak) && Shown(d.Warning) && Shown(d.EmptyBattery));
-            Assert.False(Shown(d.TurtleMode) || Shown(d.DeadMan) || Shown(d.Collision) || Shown(d.HighTemperature));
+            Assert.True(Shown(d.ParkingBreak) && Shown(d.Warning) && Shown(d.EmptyBattery) && Shown(d.HighTemperature));
+            Assert.False(Shown(d.TurtleMode) || Shown(d.DeadMan) || Shown(d.Collision));
         }
 
         [Fact]

@@ -233,7 +233,10 @@ namespace TellaDor.HUD
 
         void SetTargetSpeedInPanel(DataBusObject dataBusObject)
         {
-            SetActive(_descAutoSpeedMode.TargetSpeed, _IsSpeedSetActive);
+            if (_keyState != -1 && !_isInitialAnimation)
+            {
+                SetActive(_descAutoSpeedMode.TargetSpeed, _IsSpeedSetActive);
+            }
             // Shows the target speed truncated to whole km/h (e.g. 37.9 shows 37), or 00 when no
             // target is set.
             _descAutoSpeedMode.TargetSpeed.text = _IsSpeedSetActive ? Mathf.FloorToInt((float)dataBusObject.Value).ToString() : "00";
@@ -243,7 +246,10 @@ namespace TellaDor.HUD
         {
             _IsSpeedSetActive = (bool)dataBusObject.Value;
 
-            SetActive(_descAutoSpeedMode.TargetSpeed, _IsSpeedSetActive);
+            if (_keyState != -1 && !_isInitialAnimation)
+            {
+                SetActive(_descAutoSpeedMode.TargetSpeed, _IsSpeedSetActive);
+            }
         }
     }
 }

@@ -128,7 +128,7 @@ namespace TellaDor.HUD
             // The mode is stored even while the key is off, so the light test can show it later.
             _isInFloatingMode = (bool)dataBusObject.Value;
 
-            if (_keyState == -1)
+            if (_keyState == -1 || _isInitialAnimation)
                 return;
             SetActive(_descDump.HoistLightDumpNotFloating, !_isInFloatingMode);
         }

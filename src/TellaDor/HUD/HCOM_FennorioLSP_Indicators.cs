@@ -28,6 +28,7 @@ namespace TellaDor.HUD
         private int _failuresActive;
         private IInfractionService _collisionService;
         private bool _emptyBattery;
+        private bool _highTemperature;
 
 
         #endregion Private Fields
@@ -154,7 +155,7 @@ namespace TellaDor.HUD
             SetActive(_descLightIndicators.Collision, iconsenabled);
             // Warning stays lit after the check only while at least one failure is counted.
             SetActive(_descLightIndicators.Warning, iconsenabled || _failuresActive > 0);
-            SetActive(_descLightIndicators.HighTemperature, iconsenabled);
+            SetActive(_descLightIndicators.HighTemperature, iconsenabled || _highTemperature);
             SetActive(_descLightIndicators.EmptyBattery, iconsenabled || _emptyBattery);
         }
 
@@ -224,6 +225,7 @@ namespace TellaDor.HUD
                 if (breakdown.Id == Id.BatteryOverheating)
                 {
                     SetActive(_descLightIndicators.HighTemperature, active);
+                    _highTemperature = active;
                 }
                 // The flag is kept so the lamp check restores this icon afterwards.
                 if (breakdown.Id == Id.EmptyBatteryFailure)
