@@ -84,5 +84,35 @@ namespace TellaDor.Tests.DeformableTerrains
 
             Assert.Equal(0.015625f, TerrainScene.Volume(terrain, true) - volume, 6);
         }
+        /// <summary>
+        /// The lower particle of a column on the edge of the higher of two adjoining terrains also
+        /// touches the lower terrain, whose contact comes first; it merges into the higher one, whose
+        /// edge sample keeps 0.087 of its 0.125 units as the rest of the blur falls off the grid.
+        /// The upper particle keeps touching the higher terrain after terrains are unregistered.
+        /// </summary>
+        [Theory]
+        [InlineData(0)]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void AParticleTouchingTwoTerrainsMergesIntoTheNearestOneAndUnregisteredTerrainsAreLeftOut(int unregistered)
+        {
+            Manager manager = TerrainScene.CreateManager();
+            DeformableTerrain lower = TerrainScene.CreateCustomTerrain("Lower", Vector3.zero, height: 0.6f);
+            DeformableTerrain higher = TerrainScene.CreateCustomTerrain("Higher", new Vector3(4, 0, 0), height: 1.5f);
+            TerrainScene.Load();
+            float lowerVolume = TerrainScene.Volume(lower);
+            float higherVolume = TerrainScene.Volume(higher);
+
+            higher.CreateParticleColumn(0, 4, 1f, false);
+            EngineLoop.RunFrame();
+            if (unregistered > 0)
+                manager.UnregisterTerrain(higher);
+            if (unregistered > 1)
+                manager.UnregisterTerrain(lower);
+            EngineLoop.RunFrames(60);
+
+            Assert.Equal(lowerVolume, TerrainScene.Volume(lower), 4);
+            Assert.Equal(higherVolume + 0.087f, TerrainScene.Volume(higher), 3);
+        }
     }
 }

@@ -31,6 +31,21 @@ namespace TellaDor.Tests.DeformableTerrains
         }
 
         [Fact]
+        public void AMeshPastTheSixteenBitLimitKeepsTheRowsThatFit()
+        {
+            TerrainScene.CreateManager();
+            DeformableTerrain terrain = TerrainScene.CreateCustomTerrain("Terrain", Vector3.zero, samples: 257, height: 2f);
+            TerrainScene.Load();
+
+            terrain.SetHeight(3, 200, 3f, false);
+            EngineLoop.RunFrames(2);
+
+            Vector3[] vertices = TerrainScene.MeshVertices(terrain);
+            Assert.Equal(254 * 257, vertices.Length);
+            Assert.Equal(new Vector3(1.5f, 3f, 100f), vertices[200 * 257 + 3]);
+        }
+
+        [Fact]
         public void TheBumpUnderAParticleGoesOnceItIsBeyondTheVisualMergeDistanceOrOutOfContact()
         {
             Manager manager = TerrainScene.CreateManager();

@@ -68,6 +68,11 @@ namespace TellaDor.Tests.DeformableTerrains
             Assert.Equal(new[] { 0f, 0.9f, 1.1f, 2f }, vertices.Take(4).Select(v => (float)Math.Round(v.x, 4)));
             Assert.Equal(new[] { 0f, 0.9f, 1.1f, 2f }, vertices.Where((v, i) => i % 4 == 0).Select(v => (float)Math.Round(v.z, 4)));
             Assert.Throws<ArgumentException>(() => MeshUtils.CreateDoubleGrid(vertices, 3, 3, 1f, 1f, 1f));
+
+            // 258 by 258 vertices pass the 16bit limit: the 253 full rows that fit are kept.
+            MeshUtils.CreateDoubleGrid(vertices, 130, 130, 1f, 1f, 0.2f);
+            Assert.Equal(253 * 258, vertices.Count);
+            Assert.Equal(126f, vertices[vertices.Count - 1].z, 4);
         }
 
         [Fact]

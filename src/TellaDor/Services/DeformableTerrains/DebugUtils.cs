@@ -214,7 +214,8 @@ namespace TellaDor.Services.DeformableTerrains
                         float diff = MeshUtils.FindMinParticleHeightWithNoCollision(_terrain, _terrain.ParticleRadius, CurrentSampleX, CurrentSampleZ, _terrain.NumSamplesX, _terrain.NumSamplesZ);
                         Vector3 terrainPos = _terrain.GetPositionFromSample(CurrentSampleX, CurrentSampleZ, true, true);
                         terrainPos.y += diff;
-                        fakeParticleTransform.position = terrainPos;
+                        if (fakeParticleTransform != null)
+                            fakeParticleTransform.position = terrainPos;
                         break;
                     case ActionType.CREATE_DOUBLE_MESH_OBJECT:
                         List<Vector3> doubleMeshVertices = new List<Vector3>();

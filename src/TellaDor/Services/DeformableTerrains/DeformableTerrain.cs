@@ -320,7 +320,7 @@ namespace TellaDor.Services.DeformableTerrains
 
         void ClearModifiedSamples()
         {
-            foreach(int id in _modifiedSamples)
+            foreach(int id in _modifiedSamplesBackup)
             {
                 // Flat indices are row-major (z * NumSamplesX + x), so modulo gives x and division
                 // gives z. With NumSamplesX = 4, index 9 is x = 1, z = 2.
@@ -936,7 +936,7 @@ namespace TellaDor.Services.DeformableTerrains
                 ClearNeedErosionSamples();
             }
 
-            _erosionTimeCounter += Time.fixedDeltaTime;
+            _erosionTimeCounter += Time.deltaTime;
         }
 
         void ProcessModifiedSamples()
@@ -1022,7 +1022,7 @@ namespace TellaDor.Services.DeformableTerrains
         {
             StopCoroutine(EndOfFrameActions());
 
-            if(_obiEmitter.EmitterMaterial != null)
+            if(_obiEmitter != null && _obiEmitter.EmitterMaterial != null)
             {
                 DestroyImmediate(_obiEmitter.EmitterMaterial);
             }

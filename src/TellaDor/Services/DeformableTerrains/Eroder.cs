@@ -84,7 +84,7 @@ namespace TellaDor.Services.DeformableTerrains
                     if (x >= _terrain.NumSamplesX || x < 0 || z >= _terrain.NumSamplesZ || z < 0)
                         continue;
                     
-                    float offsetHeight = GetVolumeToErodeBetweenSamples(currentHeight, x, z);
+                    float offsetHeight = GetVolumeToErodeBetweenSamples(currentHeight, x, z, new Vector3((x - sampleX) * _terrain.SampleSizeX, 0, (z - sampleZ) * _terrain.SampleSizeZ).magnitude);
                     if (offsetHeight > 0)
                     {
                         volumeToErode += offsetHeight;
@@ -106,7 +106,7 @@ namespace TellaDor.Services.DeformableTerrains
             _terrain.SetTargetHeightOffset(sampleX, sampleZ, -volumeToErode, false);
         }
 
-        private float GetVolumeToErodeBetweenSamples(float currentHeight, int x, int z)
+        private float GetVolumeToErodeBetweenSamples(float currentHeight, int x, int z, float distance)
         {
             //if the value is negative or 0, the sample is uphill. Skip it.
             float offsetHeight = currentHeight - _terrain.GetHeight(x, z, false, false);
@@ -114,7 +114,7 @@ namespace TellaDor.Services.DeformableTerrains
                 return 0;
 
             //thresholding by degrees            
-            if (Mathf.Rad2Deg * Mathf.Atan(offsetHeight / _terrain.SampleSizeX) <= _slopeThreshold)
+            if (Mathf.Rad2Deg * Mathf.Atan(offsetHeight / distance) <= _slopeThreshold)
                 return 0;
 
             return offsetHeight;

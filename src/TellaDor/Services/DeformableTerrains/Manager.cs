@@ -105,7 +105,7 @@ namespace TellaDor.Services.DeformableTerrains
             if (e.contacts.Count == 0 && _terrainAndContactsDB.Count == 0)
                 return;
 
-            float particleVolumeBase = (4f / 3f) * Mathf.PI * Mathf.Pow(_deformableTerrains[0].ParticleRadius, 3); //volume of a sphere          
+            float particleVolumeBase = (4f / 3f) * Mathf.PI * Mathf.Pow(_deformableTerrains.Count > 0 ? _deformableTerrains[0].ParticleRadius : _maxCommonParticleRadius, 3); //volume of a sphere          
 
             //convert collisions to a data structure we can use more easily.
             var eventContacts = e.contacts.Data;
@@ -157,10 +157,10 @@ namespace TellaDor.Services.DeformableTerrains
                         continue;
                     }
 
-                    //if the collision is deeper than another, continue
+                    //keep only the contact nearest to the surface
                     var contactDistance = eventContacts[i].distance < 0 ? -eventContacts[i].distance : eventContacts[i].distance;
                     
-                    if (contactDistance >= _contacts[particle].distance)
+                    if (contactDistance >= Mathf.Abs(_contacts[particle].distance))
                         continue;
 
                     //get the terrain colliding               
@@ -182,9 +182,17 @@ namespace TellaDor.Services.DeformableTerrains
                         }
                     }
 
-                    //if the distance detected is the original one, keep track of this terrain
-                    if (_contacts[particle].distance >= float.MaxValue)
+                    //a terrain collider that is not registered as a deformable terrain is skipped
+                    if (currentContactData == null)
+                        continue;
+
+                    //keep track of the terrain the particle's contact now belongs to
+                    if (_contacts[particle].terrain != currentContactData.terrain)
+                    {
+                        if (_contacts[particle].terrain != null)
+                            _terrainAndContactsDB.Find(t => t.terrain == _contacts[particle].terrain).counter--;
                         currentContactData.counter++;
+                    }
 
                     //add volume of these particle to accumulative variable in the terrain
                     _contacts[particle] = new ContactData(currentContactData.terrain, eventContacts[i].distance, _particleVolumes[particle]);
@@ -515,6 +523,7 @@ namespace TellaDor.Services.DeformableTerrains
 
             if(tc != null)
                 _terrainAndContactsDB.Remove(tc);
+            lastTerrainData = null;
             OnTerrainUnloaded?.Invoke(terrain.Id);
             _deformableTerrains.Remove(terrain);
         }

@@ -62,12 +62,12 @@ namespace TellaDor.Services.DeformableTerrains
             list.Sort();
 
             int size = list.Count;
-            int previous = -1;
+            int previous = list[size - 1];
             int current = -1;
             int endIndex = size - 1;
             // Scans the sorted list from the end. Each duplicate is overwritten with the last kept
             // element and the kept range shrinks. Example: [1,3,3] keeps [1,3].
-            for (int i = endIndex; i >= 0; i--)
+            for (int i = endIndex - 1; i >= 0; i--)
             {
                 current = list[i];
                 if (current == previous)

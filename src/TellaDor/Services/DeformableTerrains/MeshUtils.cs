@@ -24,6 +24,8 @@ namespace TellaDor.Services.DeformableTerrains
             int totalSizeZ = sizeZ * 2 - 2;
 
             Mesh mesh = MeshUtils.CreateGrid(vertices, totalSizeX, totalSizeZ);
+            // CreateGrid keeps only the full rows that fit a 16bit mesh.
+            totalSizeZ = vertices.Count / totalSizeX;
 
             // Each vertex of a doubled pair moves half the offset, so the pair ends up exactly
             // offset apart.

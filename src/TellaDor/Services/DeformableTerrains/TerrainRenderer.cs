@@ -86,8 +86,8 @@ namespace TellaDor.Services.DeformableTerrains
             // create mesh
             _mesh = MeshUtils.CreateGrid(_vertices, _numSamplesX, _numSamplesZ);
 
-            // copy vertices
-            for (int z = 0; z < _numSamplesZ; z++)
+            // copy vertices, of the rows CreateGrid kept
+            for (int z = 0; z < _vertices.Count / _numSamplesX; z++)
             {
                 for (int x = 0; x < _numSamplesX; x++)
                 {
@@ -107,7 +107,7 @@ namespace TellaDor.Services.DeformableTerrains
 
             for (int x = 0; x < _numSamplesX; x++)
             {
-                for (int z = 0; z < _numSamplesZ; z++)
+                for (int z = 0; z < _vertices.Count / _numSamplesX; z++)
                 {
                     int gridIndex = z * _numSamplesX + x;
                     Vector3 vertex = _vertices[gridIndex];

@@ -85,6 +85,7 @@ namespace TellaDor.Services.DeformableTerrains
         private void OnDestroy()
         {
             _terrain.terrainData = null;
+            _terrainCollider.terrainData = _colliderTerrainData;
 
             DestroyImmediate(_terrainData, true);
             DestroyImmediate(_terrainDataBackup, true);
