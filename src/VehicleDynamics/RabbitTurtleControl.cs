@@ -13,14 +13,14 @@ namespace VehicleDynamics
 
 		public float turtleSpeedInKmH = 25.0f;
 
-		public Mode CurrentMode { get; private set; }
+		public Mode CurrentMode { get; private set; } = Mode.Rabbit;
 		VPVehicleController vehicleController;
 
 		public void SetVehiclePhysics(VehicleBase vehiclebase)
 		{
 			vehicleController = (VPVehicleController) vehiclebase;
 			// Rabbit is applied before the conversion below; if the engine is off, the mode stays
-			// at its default.
+			// at its default, Rabbit.
 			SetMode(Mode.Rabbit);
 
 			// Turns km/h into m/s once, so 25 becomes about 6.94; calling SetVehiclePhysics again
@@ -33,11 +33,10 @@ namespace VehicleDynamics
 			if (Utils.IsEngineWorking(vehicleController) == false)
 				return;
 
-			var OldMode = CurrentMode;
 			CurrentMode = newMode;
 
-			if (OldMode != CurrentMode)
-				OnModeChanged();
+			// Applied even when the mode is unchanged, so the limiter always follows it.
+			OnModeChanged();
 		}
 
 		void OnModeChanged()

@@ -69,14 +69,17 @@ namespace TellaDor.Tests.VehicleDynamics
             }
         }
 
-        [Fact]
-        public void RabbitTurtleControlLimitsSpeedInTurtleWhileTheEngineWorks()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void RabbitTurtleControlLimitsSpeedInTurtleWhileTheEngineWorks(bool engineAtStart)
         {
             var physics = Create<VPVehicleController>();
             physics.gameObject.AddComponent<RabbitTurtleControl>();
-            IRabbitTurtleControl control = Load(physics).GetInteriorComponent<IRabbitTurtleControl>();
+            IRabbitTurtleControl control = Load(physics, engineAtStart).GetInteriorComponent<IRabbitTurtleControl>();
             Assert.Equal(RabbitTurtleControl.Mode.Rabbit, control.CurrentMode);
 
+            SetEngine(physics, true);
             control.SetMode(RabbitTurtleControl.Mode.Turtle);
             Assert.True(physics.speedControl.speedLimiter);
             Assert.Equal(25f / 3.6f, physics.speedControl.speedLimit, 4);
