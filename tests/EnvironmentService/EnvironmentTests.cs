@@ -96,6 +96,17 @@ namespace TellaDor.Tests.EnvironmentService
         }
 
         [Fact]
+        public void EnviroSky_DisposesWithAPerceptionControllerAddedAfterTheCameraWasReady()
+        {
+            UnityEngine.Object.DestroyImmediate(_scene.Camera.GetComponent<Perception.CameraPerceptionController>());
+            LoadReady();
+            _scene.Camera.AddComponent<Perception.CameraPerceptionController>();
+
+            UnityEngine.Object.Destroy(((Component)_scene.Service).gameObject);
+            EngineLoop.RunFrame();
+        }
+
+        [Fact]
         public void EnviroSky_OnlyLogsWeatherBeforeReadyAndUnknownPairs()
         {
             _scene.Load();

@@ -96,7 +96,7 @@ namespace TellaDor.Services.EnvironmentService
 
 			// The ceiling handler was only attached when a perception controller existed, so there
 			// is nothing to detach otherwise.
-			if (_cameraService.MainLogicCamera.PerceptionController == null) return;
+			if (_cameraPerceptionController == null) return;
 
 			_cameraPerceptionController.OnCeilingChanged -= _enviroSkyCeilingManager.OnCeilingChanged;
 		}
