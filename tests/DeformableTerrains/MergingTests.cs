@@ -84,6 +84,7 @@ namespace TellaDor.Tests.DeformableTerrains
 
             Assert.Equal(0.015625f, TerrainScene.Volume(terrain, true) - volume, 6);
         }
+
         /// <summary>
         /// The lower particle of a column on the edge of the higher of two adjoining terrains also
         /// touches the lower terrain, whose contact comes first; it merges into the higher one, whose
