@@ -22,7 +22,7 @@ namespace TellaDor.HUD
             _descAutoSpeedMode = GetComponent<HDES_EH5000_AutoSpeedMode>();
             base.InitializeComponent(screen, descriptor);
 
-            _IsSpeedSetActive = (bool)new DataBusObject(DataBusKey.IsSpeedSetActive, GetValue<bool>(DataBusKey.IsSpeedSetActive, false)).Value;
+            _IsSpeedSetActive = GetValue<bool>(DataBusKey.IsSpeedSetActive, false);
         }
 
         protected override void InitDict()

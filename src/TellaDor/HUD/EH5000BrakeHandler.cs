@@ -119,18 +119,18 @@ namespace TellaDor.HUD
             if (_descBrakes.ParkingBrake != null)
             {
                 SetActive(_descBrakes.ParkingBrake,
-                GetValue<bool>(DataBusKey.HandBrake, GetValue<bool>(DataBusKey.HandBrake, state)));
+                GetValue<bool>(DataBusKey.HandBrake, state));
             }
             if (_descBrakes.LoadDumpBrake != null)
             {
                 SetActive(_descBrakes.LoadDumpBrake,
-                    GetValue<bool>(DataBusKey.LoadDumpBrake, GetValue<bool>(DataBusKey.LoadDumpBrake, state)));
+                    GetValue<bool>(DataBusKey.LoadDumpBrake, state));
             }
 
             if (_descBrakes.MaxRetarderLevel != null)
             {
                 // The icon shows only at full pedal, exactly 1; partial pedal keeps it off.
-                bool activeGameObject = GetValue<float>(DataBusKey.RetarderPedal, 0F) == 1 ? true : false;
+                bool activeGameObject = GetValue<float>(DataBusKey.RetarderPedal, 0F) == 1;
                 SetActive(_descBrakes.MaxRetarderLevel, activeGameObject);
             }
         }
@@ -205,12 +205,9 @@ namespace TellaDor.HUD
         {
             if (dataBusObject.Value is float && _keyState != -1 && !_isInitialAnimation)
             {
-                float valueFloat = (float) dataBusObject.Value;
                 // The Value is float checked above, because the unchecked cast would throw on
                 // other types.
-                bool value = valueFloat == 1 ? true : false;
-
-                SetActive(_descBrakes.MaxRetarderLevel, value);
+                SetActive(_descBrakes.MaxRetarderLevel, (float)dataBusObject.Value == 1);
             }
         }
     }

@@ -39,7 +39,7 @@ namespace TellaDor.HUD
 
             ForceDisplayIndicators(false);
             _isDumpMovingUp = _inputService.GetButton(_dumpUpAction);
-            _isInFloatingMode = (bool)new DataBusObject(DataBusKey.FloatingMode, GetValue<bool>(DataBusKey.FloatingMode, false)).Value;
+            _isInFloatingMode = GetValue<bool>(DataBusKey.FloatingMode, false);
         }
 
         protected override void SubscribeToBus()

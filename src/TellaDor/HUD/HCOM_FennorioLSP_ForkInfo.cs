@@ -29,10 +29,10 @@ namespace TellaDor.HUD
         /// </summary>
         private void GetVehicleInfo()
         {
-            var vehicleInfo = hrf.MainVehicle.GetComponentInVehicle<IStaticInfo>();
+            var vehicleInfo = vehicleService.MainVehicle.GetComponentInVehicle<IStaticInfo>();
             _vehicleMaxSpeed = vehicleInfo.MaxSpeed;
 
-            _lifter = hrf.MainVehicle.GetComponentInVehicle<ILifter>();
+            _lifter = vehicleService.MainVehicle.GetComponentInVehicle<ILifter>();
         }
 
         #endregion Private Methods
@@ -49,7 +49,7 @@ namespace TellaDor.HUD
 
             base.InitializeComponent(screen, descriptor);
 
-            hrf.SubscribeVehicleReady(GetVehicleInfo);
+            vehicleService.SubscribeVehicleReady(GetVehicleInfo);
         }
 
         protected override void SubscribeToBus()
@@ -112,8 +112,7 @@ namespace TellaDor.HUD
         /// </summary>
         private void HandleIgnition(DataBusObject dataBusObject)
         {
-            var val = (int)dataBusObject.Value;
-            _keyState = (IgnitionState)val;
+            _keyState = (IgnitionState)(int)dataBusObject.Value;
         }
 
         /// <summary>
@@ -121,8 +120,7 @@ namespace TellaDor.HUD
         /// </summary>
         private void IsEngineRunning(DataBusObject dataBusObject)
         {
-            var val = (bool)dataBusObject.Value;
-            _isEngineRunning = val;
+            _isEngineRunning = (bool)dataBusObject.Value;
             SetActive(_descForkInfo.SpeedIcon, _isEngineRunning);
             SetActive(_descForkInfo.LifterIcon, _isEngineRunning);
             SetActive(_descForkInfo.SpeedMask, _isEngineRunning);

@@ -26,7 +26,7 @@ namespace TellaDor.HUD
         private HDES_FennorioLSP_Indicators _descLightIndicators;
         private IEnumerator<float> _coroutine;
         private int _failuresActive;
-        private IInfractionService _collisionService;
+        private IInfractionService _infractionService;
         private bool _emptyBattery;
         private bool _highTemperature;
 
@@ -42,7 +42,7 @@ namespace TellaDor.HUD
         private void Construct(IInputService inputService, IInfractionService infractionService)
         {
             _inputService = inputService;
-            _collisionService = infractionService;
+            _infractionService = infractionService;
         }
         protected override void InitDict()
         {
@@ -72,7 +72,7 @@ namespace TellaDor.HUD
             databus.SubscribeOnChangeValue(DataBusKey.IgnitionKey, HandleIgnition);
             databus.SubscribeOnWriteValue(DataBusKey.Breakdown, OnVehicleBreakdown);
             // The collision icon is driven by the infraction service, not the bus.
-            _collisionService.SubscribeAnyInfraction(HandleCollision);
+            _infractionService.SubscribeAnyInfraction(HandleCollision);
 
         }
 
@@ -85,7 +85,7 @@ namespace TellaDor.HUD
             databus.UnsubscribeOnChangeValue(DataBusKey.IgnitionKey, HandleIgnition);
             databus.UnsubscribeOnWriteValue(DataBusKey.Breakdown, OnVehicleBreakdown);
             databus.UnsubscribeOnChangeValue(DataBusKey.EngineRunning, IsEngineRunning);
-            _collisionService.UnSubscribeAnyInfraction(HandleCollision);
+            _infractionService.UnSubscribeAnyInfraction(HandleCollision);
         }
 
         #endregion Public Methods
@@ -131,8 +131,7 @@ namespace TellaDor.HUD
         }
         private void HandleIgnition(DataBusObject dataBusObject)
         {
-            var val = (int)dataBusObject.Value;
-            _keyState = (IgnitionState)val;
+            _keyState = (IgnitionState)(int)dataBusObject.Value;
         }
 
         /// <summary>
@@ -161,8 +160,7 @@ namespace TellaDor.HUD
 
         private void IsEngineRunning(DataBusObject dataBusObject)
         {
-            var val = (bool)dataBusObject.Value;
-            _isEngineRunning = val;
+            _isEngineRunning = (bool)dataBusObject.Value;
             if (_isEngineRunning)
             {
                 // A three second lamp check runs on each engine start; the handle is kept so

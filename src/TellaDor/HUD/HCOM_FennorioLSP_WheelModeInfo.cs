@@ -183,14 +183,12 @@ namespace TellaDor.HUD
 
         private void HandleIgnition(DataBusObject dataBusObject)
         {
-            var val = (int)dataBusObject.Value;
-            _keyState = (IgnitionState)val;
+            _keyState = (IgnitionState)(int)dataBusObject.Value;
         }
 
         private void IsEngineRunning(DataBusObject dataBusObject)
         {
-            var val = (bool)dataBusObject.Value;
-            _isEngineRunning = val;
+            _isEngineRunning = (bool)dataBusObject.Value;
             if (_isEngineRunning)
             {
                 // Same three second lamp check as the indicator panel, cancelled on engine stop.

@@ -16,7 +16,7 @@ namespace TellaDor.HUD
     {
         [Inject] protected DataBus databus;
         [Inject] protected ICoroutineService coroutineService;
-        [Inject] protected IVehicleService hrf;
+        [Inject] protected IVehicleService vehicleService;
 
         protected readonly Dictionary<DataBusKey, List<Image>> sprites = new Dictionary<DataBusKey, List<Image>>();
 
