@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TellaDor.Services;
+using VehicleDynamics;
 using VehicleDynamics.Breakdown;
 
 namespace TellaDor.HUD
@@ -107,7 +108,7 @@ namespace TellaDor.HUD
         {
             // _keyState and _isInitialAnimation are inherited; drawing is skipped while the key is
             // off or the light test is running.
-            if (_keyState != -1 && !_isInitialAnimation)
+            if (_keyState != (int)IgnitionState.Off && !_isInitialAnimation)
             {
                 var value = (int)dataBusObject.Value;
                 float minValue = _descIndicators.Retarder.MinValue;

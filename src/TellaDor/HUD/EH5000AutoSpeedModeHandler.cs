@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using VehiclePhysics.Specialized;
+using VehicleDynamics;
 
 namespace TellaDor.HUD
 {
@@ -12,7 +13,7 @@ namespace TellaDor.HUD
     public class EH5000AutoSpeedModeHandler : TruckPanelHandler
     {
         private HDES_EH5000_AutoSpeedMode _descAutoSpeedMode;
-        private int _keyState = -1;
+        private int _keyState = (int)IgnitionState.Off;
         bool _isEngineRunning;
         bool _isInitialAnimation = false;
         private bool _IsSpeedSetActive = false;
@@ -133,20 +134,20 @@ namespace TellaDor.HUD
 
         void IndicatorsAnimation(DataBusObject dataBusObject)
         {
-            if (_keyState == -1)
+            if (_keyState == (int)IgnitionState.Off)
             {
                 _keyState = (int)dataBusObject.Value;
 
-                if (_keyState != -1)
+                if (_keyState != (int)IgnitionState.Off)
                 {
                     StartCoroutine("InitialAnimation", 2f);
                 }
             }
-            else if (_keyState != -1)
+            else if (_keyState != (int)IgnitionState.Off)
             {
                 _keyState = (int)dataBusObject.Value;
 
-                if (_keyState == -1)
+                if (_keyState == (int)IgnitionState.Off)
                 {
                     ForceDisplayIndicators(false);
                     StopCoroutine("InitialAnimation");
@@ -176,7 +177,7 @@ namespace TellaDor.HUD
 
         void SetSpeedModeInPanel(DataBusObject dataBusObject)
         {
-            if (_keyState != -1 && !_isInitialAnimation)
+            if (_keyState != (int)IgnitionState.Off && !_isInitialAnimation)
             {
                 // Only one mode icon is on at a time, so clearing the one with full alpha before
                 // lighting the new one keeps that rule.
@@ -233,7 +234,7 @@ namespace TellaDor.HUD
 
         void SetTargetSpeedInPanel(DataBusObject dataBusObject)
         {
-            if (_keyState != -1 && !_isInitialAnimation)
+            if (_keyState != (int)IgnitionState.Off && !_isInitialAnimation)
             {
                 SetActive(_descAutoSpeedMode.TargetSpeed, _IsSpeedSetActive);
             }
@@ -246,7 +247,7 @@ namespace TellaDor.HUD
         {
             _IsSpeedSetActive = (bool)dataBusObject.Value;
 
-            if (_keyState != -1 && !_isInitialAnimation)
+            if (_keyState != (int)IgnitionState.Off && !_isInitialAnimation)
             {
                 SetActive(_descAutoSpeedMode.TargetSpeed, _IsSpeedSetActive);
             }

@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using VehicleDynamics;
 
 namespace TellaDor.HUD
 {
@@ -14,7 +15,7 @@ namespace TellaDor.HUD
         /// <summary>
         /// -1 means ignition off; any other key position counts as on.
         /// </summary>
-        private int _keyState = -1;
+        private int _keyState = (int)IgnitionState.Off;
 
         protected bool _isEngineRunning;
         bool _isInitialAnimation = false;
@@ -103,7 +104,7 @@ namespace TellaDor.HUD
         /// </summary>
         protected override void ApplyOnPanel(DataBusObject dataBusObject)
         {
-            if (_keyState != -1 && !_isInitialAnimation)
+            if (_keyState != (int)IgnitionState.Off && !_isInitialAnimation)
             {
                 // Throws if no sprite was registered for the id; only ids added in InitDict are
                 // subscribed.
@@ -158,21 +159,21 @@ namespace TellaDor.HUD
         /// </summary>
         void IndicatorsAnimation(DataBusObject dataBusObject)
         {
-            if (_keyState == -1)
+            if (_keyState == (int)IgnitionState.Off)
             {
                 _keyState = (int)dataBusObject.Value;
 
-                if (_keyState != -1)
+                if (_keyState != (int)IgnitionState.Off)
                 {
                     // Started by name so StopCoroutine with the same name can cancel it.
                     StartCoroutine("InitialAnimation", 2f);
                 }
             }
-            else if (_keyState != -1)
+            else if (_keyState != (int)IgnitionState.Off)
             {
                 _keyState = (int)dataBusObject.Value;
 
-                if (_keyState == -1)
+                if (_keyState == (int)IgnitionState.Off)
                 {
                     ForceDisplayIndicators(false);
                     StopCoroutine("InitialAnimation");
@@ -203,7 +204,7 @@ namespace TellaDor.HUD
 
         void RetarderIconUpdate(DataBusObject dataBusObject)
         {
-            if (dataBusObject.Value is float && _keyState != -1 && !_isInitialAnimation)
+            if (dataBusObject.Value is float && _keyState != (int)IgnitionState.Off && !_isInitialAnimation)
             {
                 // The Value is float checked above, because the unchecked cast would throw on
                 // other types.

@@ -1,6 +1,7 @@
 using System.Collections;
 using TellaDor.Services;
 using UnityEngine;
+using VehicleDynamics;
 
 namespace TellaDor.HUD
 {
@@ -14,7 +15,7 @@ namespace TellaDor.HUD
 
         protected HDES_EH5000_Dump _descDump;
 
-        private int _keyState = -1;
+        private int _keyState = (int)IgnitionState.Off;
 
         private bool _isEngineRunning;
 
@@ -80,21 +81,21 @@ namespace TellaDor.HUD
 
         private void IndicatorsAnimation(DataBusObject dataBusObject)
         {
-            if (_keyState == -1)
+            if (_keyState == (int)IgnitionState.Off)
             {
                 _keyState = (int)dataBusObject.Value;
 
-                if (_keyState != -1)
+                if (_keyState != (int)IgnitionState.Off)
                 {
                     StartCoroutine("InitialAnimation", 2f);
                 }
             }
 
-            else if (_keyState != -1)
+            else if (_keyState != (int)IgnitionState.Off)
             {
                 _keyState = (int)dataBusObject.Value;
 
-                if (_keyState == -1)
+                if (_keyState == (int)IgnitionState.Off)
                 {
                     ForceDisplayIndicators(false);
                     StopCoroutine("InitialAnimation");
@@ -128,7 +129,7 @@ namespace TellaDor.HUD
             // The mode is stored even while the key is off, so the light test can show it later.
             _isInFloatingMode = (bool)dataBusObject.Value;
 
-            if (_keyState == -1 || _isInitialAnimation)
+            if (_keyState == (int)IgnitionState.Off || _isInitialAnimation)
                 return;
             SetActive(_descDump.HoistLightDumpNotFloating, !_isInFloatingMode);
         }

@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using VehicleDynamics;
 
 namespace TellaDor.HUD
 {
@@ -13,7 +14,7 @@ namespace TellaDor.HUD
         /// <summary>
         /// -1 means ignition off; any other key position counts as on.
         /// </summary>
-        protected int _keyState = -1;
+        protected int _keyState = (int)IgnitionState.Off;
         protected bool _isInitialAnimation;
 
         protected override void SubscribeToBus()
@@ -52,7 +53,7 @@ namespace TellaDor.HUD
         /// </summary>
         protected void DrawBarFakeValues(float value, BarDescriptor bar)
         {
-            if (_keyState != -1 && !_isInitialAnimation)
+            if (_keyState != (int)IgnitionState.Off && !_isInitialAnimation)
             {
                 for (var i = 0; i < bar.BarComponents.Length; i++)
                 {
@@ -64,11 +65,11 @@ namespace TellaDor.HUD
 
         private void IndicatorsAnimation(DataBusObject dataBusObject)
         {
-            if (_keyState == -1)
+            if (_keyState == (int)IgnitionState.Off)
             {
                 _keyState = (int)dataBusObject.Value;
 
-                if (_keyState != -1)
+                if (_keyState != (int)IgnitionState.Off)
                 {
                     StartCoroutine("InitialAnimation", 2f);
                 }
@@ -77,7 +78,7 @@ namespace TellaDor.HUD
             {
                 _keyState = (int)dataBusObject.Value;
 
-                if (_keyState == -1)
+                if (_keyState == (int)IgnitionState.Off)
                 {
                     ForceDisplayIndicators(false);
                     StopCoroutine("InitialAnimation");

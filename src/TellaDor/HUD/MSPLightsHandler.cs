@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using VehicleDynamics;
 
 namespace TellaDor.HUD
 {
@@ -15,7 +16,7 @@ namespace TellaDor.HUD
         /// </summary>
         private const float BlinkPeriod = 1f;
 
-        protected int _keyState = -1;
+        protected int _keyState = (int)IgnitionState.Off;
         protected bool _isInitialAnimation;
 
         protected override void SubscribeToBus()
@@ -42,7 +43,7 @@ namespace TellaDor.HUD
 
         protected override void ApplyOnPanel(DataBusObject dataBusObject)
         {
-            if (_keyState != -1 && !_isInitialAnimation)
+            if (_keyState != (int)IgnitionState.Off && !_isInitialAnimation)
             {
                 base.ApplyOnPanel(dataBusObject);
             }
@@ -53,7 +54,7 @@ namespace TellaDor.HUD
         /// </summary>
         protected void CheckBlinkers(Image leftBlinker, Image rightBlinker)
         {
-            if (_keyState == -1 || _isInitialAnimation)
+            if (_keyState == (int)IgnitionState.Off || _isInitialAnimation)
             {
                 return;
             }
@@ -65,11 +66,11 @@ namespace TellaDor.HUD
 
         private void IndicatorsAnimation(DataBusObject dataBusObject)
         {
-            if (_keyState == -1)
+            if (_keyState == (int)IgnitionState.Off)
             {
                 _keyState = (int)dataBusObject.Value;
 
-                if (_keyState != -1)
+                if (_keyState != (int)IgnitionState.Off)
                 {
                     StartCoroutine("InitialAnimation", 2f);
                 }
@@ -78,7 +79,7 @@ namespace TellaDor.HUD
             {
                 _keyState = (int)dataBusObject.Value;
 
-                if (_keyState == -1)
+                if (_keyState == (int)IgnitionState.Off)
                 {
                     ForceDisplayIndicators(false);
                     StopCoroutine("InitialAnimation");
