@@ -46,7 +46,7 @@ namespace TellaDor.Services.DeformableTerrains
             _localBounds = new Bounds(center, size); 
             
             // setup collider
-            TerrainData terrainData = Instantiate(_collider.terrainData) as TerrainData;
+            TerrainData terrainData = Instantiate(_collider.terrainData);
             // Resolution fits the larger sample count and is at least 33, so small grids only fill
             // the low corner of the heightmap.
             terrainData.heightmapResolution = Mathf.Max(Mathf.Max(numSamplesX, numSamplesZ), 33);

@@ -219,10 +219,10 @@ namespace TellaDor.Services.DeformableTerrains
                         break;
                     case ActionType.CREATE_DOUBLE_MESH_OBJECT:
                         List<Vector3> doubleMeshVertices = new List<Vector3>();
-                        Mesh culminatedMesh = MeshUtils.CreateDoubleGrid(doubleMeshVertices, _terrain.NumSamplesX, _terrain.NumSamplesZ, _terrain.SampleSizeX, _terrain.SampleSizeZ, doubleMeshOffset);
-                        culminatedMesh.SetVertices(doubleMeshVertices);
+                        Mesh doubleMesh = MeshUtils.CreateDoubleGrid(doubleMeshVertices, _terrain.NumSamplesX, _terrain.NumSamplesZ, _terrain.SampleSizeX, _terrain.SampleSizeZ, doubleMeshOffset);
+                        doubleMesh.SetVertices(doubleMeshVertices);
                         GameObject doubleMeshObject = new GameObject("DoubleMeshObject_DEBUG_DELETE_ME");
-                        doubleMeshObject.AddComponent<MeshFilter>().mesh = culminatedMesh;
+                        doubleMeshObject.AddComponent<MeshFilter>().mesh = doubleMesh;
                         doubleMeshObject.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
                         break;
                     case ActionType.RUN_UNIT_TESTS:
@@ -304,17 +304,17 @@ namespace TellaDor.Services.DeformableTerrains
                     var numX = _terrain.NumSamplesX;
                     var numZ = _terrain.NumSamplesZ;
                     float sampleArea = sizeX * sizeZ;
-                    float totalWaterVolume = 0;
+                    float totalVolume = 0;
                     for (int x = 0; x < numX; x++)
                     {
                         for (int z = 0; z < numZ; z++)
                         {
                             // Sums non-normalized height times sample footprint. Example: 0.5 x
                             // 0.5 samples at height 2 add 0.5 each.
-                            totalWaterVolume += _terrain.GetHeight(x, z, false, false) * sampleArea;
+                            totalVolume += _terrain.GetHeight(x, z, false, false) * sampleArea;
                         }
                     }
-                    Debug.Log(totalWaterVolume);
+                    Debug.Log(totalVolume);
                 }
             }
         }

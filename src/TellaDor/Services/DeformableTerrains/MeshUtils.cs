@@ -29,7 +29,7 @@ namespace TellaDor.Services.DeformableTerrains
 
             // Each vertex of a doubled pair moves half the offset, so the pair ends up exactly
             // offset apart.
-            float neg = offset / 2;
+            float halfOffset = offset / 2;
             int sampleElementIndex = 0;
             bool oddX = false;
             for (int i = 0; i < totalSizeZ; i++)
@@ -50,10 +50,10 @@ namespace TellaDor.Services.DeformableTerrains
                     // The outermost columns are not doubled, so they keep the exact boundary
                     // position.
                     if (j != 0 && j != totalSizeX - 1)
-                        posX += oddX ? neg : -neg;
+                        posX += oddX ? halfOffset : -halfOffset;
 
                     if (i != 0 && i != totalSizeZ - 1)
-                        posZ += oddZ ? neg : -neg;
+                        posZ += oddZ ? halfOffset : -halfOffset;
 
                     // CreateGrid fills vertices row by row along X, so this index overwrites the
                     // matching placeholder vertex.
@@ -111,7 +111,7 @@ namespace TellaDor.Services.DeformableTerrains
                 }
             }
             //mesh triangles
-            int[] mtT = new int[(sizeX - 1) * (sizeZ - 1) * 6];
+            int[] triangles = new int[(sizeX - 1) * (sizeZ - 1) * 6];
             // Sized from the list, so it only covers vertices added in this call.
             Vector2[] UVs = new Vector2[vertices.Count];
 
@@ -134,20 +134,20 @@ namespace TellaDor.Services.DeformableTerrains
                     {
                         // Winding order fixes which way the normals face; reversing it flips the
                         // recalculated normals.
-                        mtT[++index] = i;
-                        mtT[++index] = i + sizeX + 1;
-                        mtT[++index] = i + 1;
+                        triangles[++index] = i;
+                        triangles[++index] = i + sizeX + 1;
+                        triangles[++index] = i + 1;
 
-                        mtT[++index] = i;
-                        mtT[++index] = i + sizeX;
-                        mtT[++index] = i + sizeX + 1;
+                        triangles[++index] = i;
+                        triangles[++index] = i + sizeX;
+                        triangles[++index] = i + sizeX + 1;
                     }
                 }
             }
             #endregion
 
             mesh.SetVertices(vertices);
-            mesh.triangles = mtT;
+            mesh.triangles = triangles;
             mesh.uv = UVs;
 
             mesh.RecalculateBounds();

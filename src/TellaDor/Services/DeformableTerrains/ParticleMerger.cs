@@ -62,12 +62,12 @@ namespace TellaDor.Services.DeformableTerrains
 
                 //also filter out particles not at rest.
                 int particle = contactIndices[i];
-                Vector3 velocity = (Vector3)obiSolver.velocities[particle];
+                Vector3 velocity = obiSolver.velocities[particle];
 
                 //if the particle isn't at rest, do not grab it yet.
                 if (Vector3.Dot(velocity, velocity) >= _mergeThreshold)
                     continue;
-                int actorIndex = (obiSolver.particleToActor[particle]).indexInActor;
+                int actorIndex = obiSolver.particleToActor[particle].indexInActor;
 
                 MergeParticle(obiSolver, particle, actorIndex, contact.volume);
             }                

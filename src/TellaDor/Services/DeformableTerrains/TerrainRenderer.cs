@@ -183,7 +183,7 @@ namespace TellaDor.Services.DeformableTerrains
                 if (contactDistance > visualMergeDistance)
                     continue;
 
-                Vector3 position = (Vector3)obiSolver.positions[particleIndex];
+                Vector3 position = obiSolver.positions[particleIndex];
                 float volume = Mathf.Pow(_particleDiameter, 3);
                 volume *= _volumeHeightFactor;
 
@@ -229,9 +229,7 @@ namespace TellaDor.Services.DeformableTerrains
             if (!_isDirty && value > 0)
                 _isDirty = true;
 
-            // Adds directly into the array element without copying it.
-            ref float cur = ref _visualHeights[x, z];
-            cur += value * visualMergeScale;
+            _visualHeights[x, z] += value * visualMergeScale;
         }
         #endregion
 

@@ -54,8 +54,8 @@ namespace TellaDor.Services.DeformableTerrains
         private void Initialize()
         {
             // setup terrain data
-            _terrainData = Instantiate(_terrain.terrainData) as TerrainData;
-            _terrainDataBackup = Instantiate(_terrain.terrainData) as TerrainData;
+            _terrainData = Instantiate(_terrain.terrainData);
+            _terrainDataBackup = Instantiate(_terrain.terrainData);
 
             _terrain.terrainData = _terrainData;
             _terrainCollider.terrainData = _terrainData;
@@ -75,11 +75,11 @@ namespace TellaDor.Services.DeformableTerrains
             _terrain.drawHeightmap = _showNativeTerrain;
 
             // update bounds
-            Vector3 size = _terrainCollider.bounds.center;
-            Vector3 center = _terrainCollider.bounds.size;
-            center.y = _maxSizeY;
-            size.y = transform.position.y + _maxSizeY / 2;
-            _maximumBounds = new Bounds(size, center);
+            Vector3 center = _terrainCollider.bounds.center;
+            Vector3 size = _terrainCollider.bounds.size;
+            size.y = _maxSizeY;
+            center.y = transform.position.y + _maxSizeY / 2;
+            _maximumBounds = new Bounds(center, size);
         }
 
         private void OnDestroy()
