@@ -22,7 +22,7 @@ namespace TellaDor.Services.EnvironmentService
 		private EnviroSkyModifierManager			_enviroSkyModifierManager;
 		private EnviroSkyCeilingManager				_enviroSkyCeilingManager;
 		private EnviroSkySetting					_enviroSkySetting;
-		private DaytimeModifier						_modifierEnvironment;
+		private DaytimeModifier						_daytimeModifier;
 
 		public const string	NoParticleZoneTag = "NO_WEATHER_PARTICLE_ZONE";
 		/// <summary>
@@ -35,7 +35,7 @@ namespace TellaDor.Services.EnvironmentService
 		/// Static so the static SetParent can store it; it is the "VFX" child moved ahead of the
 		/// vehicle.
 		/// </summary>
-		private static Transform _transform;
+		private static Transform _vfxTransform;
 
 		/// <summary>
 		/// Start lifetime of the current preset's first particle system; zero until a preset with
@@ -117,7 +117,7 @@ namespace TellaDor.Services.EnvironmentService
         {
 			_enviroSkySetting = _sceneryService.GetScenerySetting<EnviroSkySetting>();
 			_sceneryService.GetScenerySetting<EnvironmentSetting>().GetModifier(EnvironmentParams.TModifiers.DAYTIME, out IModifierEnvironment daytimeModifier);
-			_modifierEnvironment = (DaytimeModifier)daytimeModifier;
+			_daytimeModifier = (DaytimeModifier)daytimeModifier;
 		}
 
 		/// <summary>
@@ -133,7 +133,7 @@ namespace TellaDor.Services.EnvironmentService
 			}
 
 			// Reparenting, collider setup and the ready signal must happen before the position
-			// loop, which uses _transform.
+			// loop, which uses _vfxTransform.
 			SetParent(TransformParent);
 			SetNoWeatherParticles();
 			SetVehicleColliders();
@@ -153,7 +153,7 @@ namespace TellaDor.Services.EnvironmentService
 			EnviroSky.instance.directVolumeLight.gameObject.transform.SetParent(transform);
 			EnviroSky.instance.gameObject.transform.SetParent(transform);
 
-			_transform = TransformUtils.FindChildByName(EnviroSky.instance.EffectsHolder.transform, "VFX");
+			_vfxTransform = TransformUtils.FindChildByName(EnviroSky.instance.EffectsHolder.transform, "VFX");
 		}
 
 		public void Apply(EnvironmentParams.TDaytime daytime, EnvironmentParams.TWeather weather, EnvironmentParams.TIntensity intensity)
@@ -164,7 +164,7 @@ namespace TellaDor.Services.EnvironmentService
 
 		public override void Apply(EnvironmentParams.TDaytime daytime)
 		{
-			float	daytimeHour = _modifierEnvironment.Dictionary[daytime].DaytimeHour;
+			float	daytimeHour = _daytimeModifier.Dictionary[daytime].DaytimeHour;
 			EnviroSky.instance.SetInternalTimeOfDay(daytimeHour);
 		}
 
@@ -196,11 +196,11 @@ namespace TellaDor.Services.EnvironmentService
 
 		private void SetNoWeatherParticles()
 		{
-			Collider[] loopNoWeatherParticleZoneColliders = GameObject.FindGameObjectsWithTag(NoParticleZoneTag)
+			Collider[] noWeatherParticleZoneColliders = GameObject.FindGameObjectsWithTag(NoParticleZoneTag)
 				.Select(gameObject => gameObject.GetComponent<Collider>())
 				.ToArray();
 
-			AddNoWeatherParticles(loopNoWeatherParticleZoneColliders);
+			AddNoWeatherParticles(noWeatherParticleZoneColliders);
 		}
 
 		private void SetVehicleColliders()
@@ -253,7 +253,7 @@ namespace TellaDor.Services.EnvironmentService
 			{
 				// Set the position of the particle system with the speed of the vehicle
 				float distance = _vehicleService.MainVehicle.Dynamics.VehicleRigidbody.SpeedInMeterPerSecond() * _particleLifetime;
-				_transform.localPosition = Vector3.zero + distance * _vehicleService.MainVehicle.Dynamics.VehicleTransform.Forward;
+				_vfxTransform.localPosition = distance * _vehicleService.MainVehicle.Dynamics.VehicleTransform.Forward;
 				yield return CoroutineUtils.WaitForSeconds(0.05f);
 			}
 
