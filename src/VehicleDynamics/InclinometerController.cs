@@ -4,13 +4,13 @@ namespace VehicleDynamics
 {
 	public class InclinometerController : IInclinometer, IComponent
 	{
-		private VehiclePhysics.VehicleBase v;
-		private float maxR;
-		private float maxP;
+		private VehiclePhysics.VehicleBase vehicleBase;
+		private float maxRolling;
+		private float maxPitching;
 
 		public InclinometerController(Vehicle vehicle)
 		{
-			v = vehicle.VehicleBase;
+			vehicleBase = vehicle.VehicleBase;
 		}
 
 		public static InclinometerController CreateIfPickup(Vehicle vehicle)
@@ -29,7 +29,7 @@ namespace VehicleDynamics
 		{
 			get
 			{
-				var r = v.transform.rotation.eulerAngles.z;
+				var r = vehicleBase.transform.rotation.eulerAngles.z;
 				// Euler angles come in 0 to 360; this maps them to -180 to 180, so 350 becomes
 				// -10.
 				if (r > 180) r -= 360;
@@ -38,8 +38,8 @@ namespace VehicleDynamics
 				if (angle<0) angle *= -1;
 				// Reading the property also records the largest absolute roll seen; the peak only
 				// resets with a new instance.
-				if (angle > maxR) maxR = angle;
-				if (maxR > 180) maxR = 180;
+				if (angle > maxRolling) maxRolling = angle;
+				if (maxRolling > 180) maxRolling = 180;
 
 				return r * -1f;
 			}
@@ -48,19 +48,19 @@ namespace VehicleDynamics
 		{
 			get
 			{
-				var p = v.transform.rotation.eulerAngles.x;
+				var p = vehicleBase.transform.rotation.eulerAngles.x;
 				if (p > 180) p -= 360;
 				
 				var angle = p;
 				if (angle < 0) angle *= -1;
-				if (angle > maxP) maxP = angle;
-				if (maxP > 180) maxP = 180;
+				if (angle > maxPitching) maxPitching = angle;
+				if (maxPitching > 180) maxPitching = 180;
 				// The sign is inverted for display, while the stored peak is unsigned.
 				return p * -1f;
 			}
 		}
 
-		public float MaxRolling => maxR;
-		public float MaxPitching => maxP;
+		public float MaxRolling => maxRolling;
+		public float MaxPitching => maxPitching;
 	}
 }

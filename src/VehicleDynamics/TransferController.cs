@@ -2,7 +2,7 @@ namespace VehicleDynamics
 {
 	public class TransferController : ITransfer, IComponent
 	{
-		private VehiclePhysics.VehicleBase v;
+		private VehiclePhysics.VehicleBase vehicleBase;
 
 		public TransferState TransferPosition { get; private set; }
 
@@ -13,7 +13,7 @@ namespace VehicleDynamics
 
 		public TransferController(Vehicle vehicle)
 		{
-			v = vehicle.VehicleBase;
+			vehicleBase = vehicle.VehicleBase;
 		}
 
 		/// <summary>
